@@ -1,0 +1,6 @@
+/// <summary>
+/// The HUD's score text.
+/// </summary>
+public class ScoreTextController : TextController
+{
+}
