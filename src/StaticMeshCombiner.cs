@@ -94,7 +94,7 @@ public class StaticMeshCombiner : MonoBehaviour
         instance.mesh = Instantiate( meshFilter.sharedMesh ) as Mesh;
         // Brings the child's vertices into this object's local space so the merged mesh appears
         // where the children were.
-        instance.transform = meshFilter.transform.localToWorldMatrix * transform.worldToLocalMatrix;
+        instance.transform = transform.worldToLocalMatrix * meshFilter.transform.localToWorldMatrix;
 
         // Only the child's local scale is checked, not inherited scale from parents.
         FlipTriangleOrientationsIfNeeded( instance.mesh, meshFilter.transform.localScale );
