@@ -56,7 +56,11 @@ public class PlayerSpawnController : EntitySpawnController
         {
             if (playerInputCoordinators == null) {
                 playerInputCoordinators = new Dictionary<LevelConfiguration.ControlSetting, PlayerInputCoordinator>();
+                #if UNITY_ANDROID || UNITY_IPHONE
                 playerInputCoordinators[LevelConfiguration.ControlSetting.Touch] = new PlayerTouchInputCoordinator();
+                #else
+                playerInputCoordinators[LevelConfiguration.ControlSetting.Touch] = new PlayerMouseInputCoordinator();
+                #endif
                 playerInputCoordinators[LevelConfiguration.ControlSetting.VirtualDpad] = new PlayerUIInputCoordinator();
                 playerInputCoordinators[LevelConfiguration.ControlSetting.Accelerometer] = new PlayerAccelerometerInputCoordinator();
             }
