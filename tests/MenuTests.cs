@@ -1,0 +1,365 @@
+// Jobs 1-5: launch, menu navigation, options, level selection and play, difficulty; through the example's scenes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The booted example with its own log and preferences file; taps find their button by screen tag and name.</summary>
+static class Menu
+{
+    public static StringWriter Log;
+
+    /// <summary>A clean start (fresh preferences file) or a restart (same file, fresh game contexts); a key skips the splash.</summary>
+    public static void Start(bool restart = false, bool skipSplash = true)
+    {
+        if (!restart)
+            Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N") + ".prefs"));
+        UserPreferencesContext.CurrentContext = null;
+        foreach (var field in new[] { "currentContext", "knownContextNames" })
+            typeof(UserProgressionContext).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(NotificationCenter).GetField("defaultCenter", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        EngineHost.Log = Log = new StringWriter();
+        ExampleGame.Boot();
+        if (skipSplash)
+            Run("frames 3", "key Space", "frames 3");
+    }
+
+    public static void Run(params string[] lines)
+    {
+        foreach (var line in lines)
+            Commands.Execute(line);
+    }
+
+    /// <summary>The log written since the last call.</summary>
+    public static string Since()
+    {
+        var text = Log.ToString();
+        Log.GetStringBuilder().Clear();
+        return text;
+    }
+
+    public static GameObject Named(string screenTag, string name)
+    {
+        return EngineHost.SceneObjects.FirstOrDefault(go => go.active && go.name == name && go.transform.root.gameObject.tag == screenTag);
+    }
+
+    public static void Tap(string screenTag, string name)
+    {
+        var p = Named(screenTag, name).transform.position;
+        Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y));
+    }
+
+    public static void TapTab(string tab)
+    {
+        Tap(MainMenuController.MenuTabBarName, EngineHost.SceneObjects.First(go => go.name.EndsWith(" " + tab + " Tab")).name);
+        Run("frames 2");
+    }
+
+    public static string Text(string screenTag, string name)
+    {
+        return Named(screenTag, name).GetComponentInChildren<TextMesh>().text;
+    }
+
+    /// <summary>The name of the one icon an EnumeratedComponentController shows.</summary>
+    public static string Shown(string screenTag, string name)
+    {
+        var icons = EngineHost.GetField<List<UIComponent>>(Named(screenTag, name).GetComponent<EnumeratedComponentController>(), "components");
+        return string.Join(",", icons.Where(icon => !icon.Hidden).Select(icon => icon.name));
+    }
+
+    public static T Find<T>() where T : Component
+    {
+        return EngineHost.SceneObjects.Where(go => go.active).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+    }
+
+    public static bool StepUntil(Func<bool> done, int frames)
+    {
+        for (var i = 0; i < frames && !done(); i++)
+            EngineHost.Step();
+        return done();
+    }
+
+    public static Animation EnvironmentCamera
+    {
+        get { return GameObject.FindWithTag(MainMenuController.EnvironmentSceneName).GetComponentInChildren<Animation>(); }
+    }
+}
+
+public class MenuTests
+{
+    const string Title = MainMenuController.TitlescreenMenuName, Options = MainMenuController.OptionsMenuName,
+        Levels = MainMenuController.LevelSelectionScreenName, TabBar = MainMenuController.MenuTabBarName;
+
+    #region Jobs
+    [Fact]
+    public void LaunchJob_SplashLogosPlayInTurnThenTitleShowsWithTabBarLocalizedTextsAndMusic()
+    {
+        Menu.Start(skipSplash: false);
+        Assert.True(Menu.StepUntil(() => GameObject.FindWithTag(MainMenuController.SplashscreenMenuName) != null, 10));
+        EngineHost.Frames(2);
+        Assert.Null(GameObject.FindWithTag(TabBar));
+        var splash = GameObject.FindWithTag(MainMenuController.SplashscreenMenuName).GetComponent<SplashscreenController>();
+        Func<string, Animation> logo = field => EngineHost.GetField<GameObject>(splash, field).animation;
+        Assert.True(Menu.StepUntil(() => logo("Logo1Object").isPlaying, 60));
+        Assert.False(logo("Logo2aObject").isPlaying);
+        Assert.True(Menu.StepUntil(() => !logo("Logo1Object").isPlaying, 90));
+        Assert.True(logo("Logo2aObject").isPlaying && logo("Logo2bObject").isPlaying);
+        Assert.False(logo("Logo3Object").isPlaying);
+        Assert.True(Menu.StepUntil(() => !logo("Logo2aObject").isPlaying, 90));
+        Assert.True(logo("Logo3Object").isPlaying);
+        Assert.Null(GameObject.FindWithTag(Title));
+        Assert.DoesNotContain("[music]", Menu.Log.ToString());
+
+        Assert.True(Menu.StepUntil(() => GameObject.FindWithTag(Title) != null, 90));
+        EngineHost.Step();
+        Assert.Null(GameObject.FindWithTag(MainMenuController.SplashscreenMenuName));
+        Assert.NotNull(GameObject.FindWithTag(TabBar));
+        Assert.Equal("Ranking", Menu.Text(TabBar, "3 Leaderboard Tab"));
+        Assert.Equal("Eat, run and escape the maze", Menu.Text(Title, "Subtitle"));
+        Assert.Equal(SoundEngine.MusicMenu, SoundEngine.DefaultEngine.MusicAudioSource.clip.name);
+        Assert.True(SoundEngine.DefaultEngine.MusicAudioSource.isPlaying);
+        Assert.Contains("[music] " + SoundEngine.MusicMenu, Menu.Log.ToString());
+    }
+
+    [Fact]
+    public void LaunchJob_AKeySkipsTheSplashLogos()
+    {
+        Menu.Start(skipSplash: false);
+        Menu.Run("frames 3", "key Space", "frames 2");
+        Assert.NotNull(GameObject.FindWithTag(Title));
+        Assert.NotNull(GameObject.FindWithTag(TabBar));
+        Assert.Null(GameObject.FindWithTag(MainMenuController.SplashscreenMenuName));
+    }
+
+    [Fact]
+    public void NavigationJob_TabsSwitchScreensRetapDoesNothingEscapeGoesHomeThenQuits()
+    {
+        Menu.Start();
+        Menu.Since();
+        Menu.TapTab("Options");
+        Assert.NotNull(GameObject.FindWithTag(Options));
+        Assert.Null(GameObject.FindWithTag(Title));
+        Assert.Contains("[sound] Selection", Menu.Since());
+        Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan Out"));
+
+        Menu.TapTab("Levels");
+        Assert.NotNull(GameObject.FindWithTag(Levels));
+        Assert.Null(GameObject.FindWithTag(Options));
+        Assert.Equal(Levels, MainMenuController.DefaultController.CurrentScreenName);
+        UserPreferencesContext.CurrentContext.LevelName = "Level2";
+        Menu.Since();
+        Menu.TapTab("Levels");
+        Assert.DoesNotContain("[scene]", Menu.Since());
+        Assert.Equal(string.Empty, Menu.Text(Levels, "Level Name"));
+
+        Menu.Run("frames 40", "key Escape");
+        Assert.NotNull(GameObject.FindWithTag(Title));
+        Assert.Null(GameObject.FindWithTag(Levels));
+        Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan In"));
+        Assert.False(EngineHost.QuitRequested);
+        Menu.Run("key Escape");
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void OptionsJob_TogglesMuteAndShowIconsCyclesShowTheirSetting()
+    {
+        Menu.Start();
+        Menu.TapTab("Options");
+        var preferences = UserPreferencesContext.CurrentContext;
+        var engine = SoundEngine.DefaultEngine;
+        Assert.Equal("1 On", Menu.Shown(Options, "Sound"));
+        Menu.Since();
+
+        Menu.Tap(Options, "Sound");
+        Assert.False(preferences.SoundEnabled);
+        Assert.True(engine.SfxMuted);
+        Assert.Equal("0 Off", Menu.Shown(Options, "Sound"));
+        Menu.Tap(Options, "Music");
+        Assert.False(preferences.MusicEnabled);
+        Assert.True(engine.MusicMuted);
+        Assert.False(engine.MusicAudioSource.isPlaying);
+        Assert.Equal("0 Off", Menu.Shown(Options, "Music"));
+        Assert.DoesNotContain("[sound]", Menu.Since());
+
+        Menu.Tap(Options, "Music");
+        Assert.True(engine.MusicAudioSource.isPlaying);
+        Assert.Equal("1 On", Menu.Shown(Options, "Music"));
+        Menu.Tap(Options, "Difficulty");
+        Menu.Tap(Options, "Control");
+        Assert.Equal(LevelConfiguration.DifficultySetting.Normal, preferences.LevelDifficultySetting);
+        Assert.Equal(LevelConfiguration.ControlSetting.VirtualDpad, preferences.ControlSetting);
+        Assert.Equal("1 Normal", Menu.Shown(Options, "Difficulty"));
+        Assert.Equal("1 Pad", Menu.Shown(Options, "Control"));
+    }
+
+    [Theory]
+    [InlineData("pause", true)]
+    [InlineData("quit", true)]
+    [InlineData("resume", false)]
+    public void OptionsJob_PreferencesSavedOnPauseOrQuitAreReadBackOnTheNextStart(string trigger, bool saved)
+    {
+        Menu.Start();
+        Menu.TapTab("Options");
+        foreach (var button in new[] { "Sound", "Music", "Difficulty", "Difficulty", "Control" })
+            Menu.Tap(Options, button);
+        if (trigger == "quit")
+            Menu.Run("key Escape", "key Escape");
+        else
+            Menu.Run(trigger);
+        Assert.Equal(saved, Menu.Log.ToString().Contains("[prefs] saved"));
+
+        Menu.Start(restart: true);
+        Assert.Equal(saved, SoundEngine.DefaultEngine.SfxMuted);
+        Assert.Equal(saved, SoundEngine.DefaultEngine.MusicMuted);
+        Assert.Equal(!saved, Menu.Log.ToString().Contains("[music]"));
+        Menu.TapTab("Options");
+        Assert.Equal(saved ? "0 Off" : "1 On", Menu.Shown(Options, "Sound"));
+        Assert.Equal(saved ? "0 Off" : "1 On", Menu.Shown(Options, "Music"));
+        Assert.Equal(saved ? "2 Hard" : "0 Easy", Menu.Shown(Options, "Difficulty"));
+        Assert.Equal(saved ? "1 Pad" : "0 Touch", Menu.Shown(Options, "Control"));
+    }
+
+    [Fact]
+    public void LevelJob_LevelScreenShowsLevelBestScoreAndSettingsAndPlayLoadsTheLevelWithHudAndMusic()
+    {
+        Menu.Start();
+        UserPreferencesContext.CurrentContext.LevelName = "Level2";
+        UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
+        UserProgressionContext.CurrentContext.SetLevelBestScore("Level2", 1234);
+        Menu.TapTab("Levels");
+        Assert.Equal("Level2", Menu.Text(Levels, "Level Name"));
+        Assert.Equal("1234", Menu.Text(Levels, "Best Score"));
+        Assert.Equal("2 Hard", Menu.Shown(Levels, "Difficulty"));
+        Assert.Equal("0 Touch", Menu.Shown(Levels, "Control"));
+
+        Menu.Since();
+        Menu.Tap(Levels, "Play");
+        Menu.Run("frames 3");
+        Assert.Equal(new[] { "Level2", "InGameHUD" }, EngineHost.LoadedScenes);
+        Assert.NotNull(Menu.Find<GameplayController>());
+        Assert.NotNull(Menu.Find<InGameHudController>());
+        Assert.Null(GameObject.FindWithTag(TabBar));
+        Assert.Equal(SoundEngine.MusicPlaying, SoundEngine.DefaultEngine.MusicAudioSource.clip.name);
+        Assert.True(SoundEngine.DefaultEngine.MusicAudioSource.isPlaying);
+        Assert.Contains("[music] " + SoundEngine.MusicPlaying, Menu.Since());
+    }
+
+    static Dictionary<string, float> LevelValues(LevelConfiguration.DifficultySetting difficulty, out float factor)
+    {
+        Menu.Start();
+        UserPreferencesContext.CurrentContext.LevelDifficultySetting = difficulty;
+        AppController.SharedAppController.LoadLevel();
+        EngineHost.Frames(5);
+        factor = EngineHost.GetField<float[]>(Menu.Find<GameplayController>(), "difficultyFactors")[(int)difficulty];
+        var entry = new GameObject("Entry").AddComponent<ConstantScoreEntryController>();
+        EngineHost.SetField(entry, "modifiedByDifficulty", true);
+        Menu.Find<PlayerController>().Score.AddEntry(entry);
+        var enemy = Menu.Find<SightedEnemyController>();
+        var values = new Dictionary<string, float>
+        {
+            { "up player respawn", Menu.Find<PlayerSpawnController>().RespawnTimeout },
+            { "down lifetime", Menu.Find<PlayerTimerCoordinator>().PlayerLifetimer.MaxTime },
+            { "target", Menu.Find<ItemCollectionObjectiveController>().TargetNumberOfItems },
+            { "down kikko time", Menu.Find<KikkoController>().TimeAwarded },
+            { "down grace interval", Menu.Find<GraceTimeBonusController>().GraceInterval },
+            { "down super power", Menu.Find<SuperCapsController>().EmpowerDuration },
+            { "down enemy respawn", Menu.Find<EnemySpawnController>().RespawnTimeout },
+            { "up enemy detection", enemy.PlayerDetectionDistance },
+            { "score modifier", entry.DifficultyModifier },
+        };
+        foreach (var spawner in EngineHost.SceneObjects.SelectMany(go => go.GetComponents(typeof(AllySpawnController)).Cast<AllySpawnController>()))
+            values["up " + spawner.name + " respawn"] = spawner.RespawnTimeout;
+        foreach (var config in enemy.AgentConfigs)
+        {
+            values["up " + config.Key + " speed"] = config.Value.MaxSpeed;
+            values["up " + config.Key + " acceleration"] = config.Value.MaxAcceleration;
+        }
+        return values;
+    }
+
+    [Fact]
+    public void DifficultyJob_LevelControllersAreScaledByTheDifficultyFactor()
+    {
+        var easy = LevelValues(LevelConfiguration.DifficultySetting.Easy, out var easyFactor);
+        var hard = LevelValues(LevelConfiguration.DifficultySetting.Hard, out var hardFactor);
+        Assert.Equal(1f, easyFactor);
+        Assert.True(hardFactor > 1f);
+        Assert.True(easy.Count > 12);
+        var expected = easy.ToDictionary(kv => kv.Key, kv =>
+            kv.Key.StartsWith("up ") ? kv.Value * hardFactor : kv.Key.StartsWith("down ") ? kv.Value / hardFactor
+            : kv.Key == "target" ? Mathf.CeilToInt(kv.Value * hardFactor) : hardFactor);
+        Assert.Equal(easyFactor, easy["score modifier"]);
+        Assert.Empty(expected.Where(kv => Math.Abs(kv.Value - hard[kv.Key]) > 1e-3f).Select(kv => kv.Key + ": " + hard[kv.Key] + " != " + kv.Value));
+    }
+    #endregion
+
+    #region Rules
+    [Fact]
+    public void MainMenu_SecondaryTabsShareOnePanAndLoadedScreensAreReused()
+    {
+        Menu.Start();
+        Menu.TapTab("Options");
+        Menu.Run("frames 40");
+        Assert.False(Menu.EnvironmentCamera.isPlaying);
+        Menu.TapTab("Levels");
+        Assert.NotNull(GameObject.FindWithTag(Levels));
+        Assert.False(Menu.EnvironmentCamera.isPlaying);
+        Menu.TapTab("Home");
+        Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan In"));
+        Menu.Since();
+        Menu.TapTab("Options");
+        Assert.DoesNotContain("[scene]", Menu.Since());
+        Assert.NotNull(GameObject.FindWithTag(Options));
+        Assert.Null(GameObject.FindWithTag(Title));
+        Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan Out"));
+    }
+
+    [Theory]
+    [InlineData("Difficulty", "0 Easy")]
+    [InlineData("Control", "0 Touch")]
+    public void LevelSelection_SettingCyclesWrapFromTheLastValueToTheFirst(string setting, string firstIcon)
+    {
+        Menu.Start();
+        UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
+        UserPreferencesContext.CurrentContext.ControlSetting = LevelConfiguration.ControlSetting.Accelerometer;
+        Menu.TapTab("Levels");
+        Menu.Since();
+        Menu.Tap(Levels, setting);
+        Assert.Equal(firstIcon, Menu.Shown(Levels, setting));
+        Assert.Equal(firstIcon.Substring(2), setting == "Control" ? UserPreferencesContext.CurrentContext.ControlSetting.ToString()
+            : UserPreferencesContext.CurrentContext.LevelDifficultySetting.ToString());
+        Assert.Contains("[sound] Selection", Menu.Since());
+    }
+
+    [Fact]
+    public void App_PlayOnTheTitleWithNoLevelChosenStoresAndLoadsTheFirstLevel()
+    {
+        Menu.Start();
+        Assert.Equal(string.Empty, UserPreferencesContext.CurrentContext.LevelName);
+        Menu.Since();
+        Menu.Tap(Title, "Play");
+        Assert.Contains("[sound] Selection", Menu.Since());
+        Assert.Equal("Level1", UserPreferencesContext.CurrentContext.LevelName);
+        Assert.Equal("Level1", EngineHost.LoadedScenes[0]);
+    }
+
+    [Theory]
+    [InlineData("Level1", "Level2")]
+    [InlineData("Level2", "Level1")]
+    [InlineData("Gone", "Level1")]
+    public void App_LoadNextLevelStoresAndLoadsTheFollowingLevelWrapping(string current, string next)
+    {
+        Menu.Start();
+        UserPreferencesContext.CurrentContext.LevelName = current;
+        AppController.SharedAppController.LoadNextLevel();
+        EngineHost.Step();
+        Assert.Equal(next, UserPreferencesContext.CurrentContext.LevelName);
+        Assert.Equal(next, EngineHost.LoadedScenes[0]);
+    }
+    #endregion
+}
