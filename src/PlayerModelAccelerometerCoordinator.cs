@@ -95,6 +95,8 @@ public class PlayerModelAccelerometerCoordinator : PlayerModelCoordinator
 		
 		/* Subscribe to GUI notifications. */
 		SubscribeToGUINotifications();
+		
+		DesiredDirection = CharacterMotor.Direction.None;
 	}
 	
 	public override void OnDestroy()
