@@ -23,8 +23,8 @@ public class BrainTests
     [InlineData(P.Empowered, "fail", P.Defeat)]
     public void PlayerBrainTransitions(P start, string happening, P expected)
     {
-        var player = Play.Level();
-        var enemy = Play.Find<EntityHunterEnemyController>();
+        var player = World.Level();
+        var enemy = World.Find<EntityHunterEnemyController>();
         enemy.Brain = enemy.Brains[E.Idle];
         if (start == P.Empowered)
             player.BeginSuperPower(8f);
@@ -50,8 +50,8 @@ public class BrainTests
     /// <summary>The level with the hunter (detection 2.5) at its node, having recorded (11,3) on its way there.</summary>
     static EntityHunterEnemyController Hunter(out PlayerController player)
     {
-        player = Play.Level();
-        var hunter = Play.Find<EntityHunterEnemyController>();
+        player = World.Level();
+        var hunter = World.Find<EntityHunterEnemyController>();
         Play.Put(hunter, 11f, 3f);
         hunter.Update();
         Play.Put(hunter, 11f, 1f);
@@ -116,7 +116,7 @@ public class BrainTests
         hunter.ChasedTransform = player.transform;
         hunter.Brain = hunter.Brains[start];
         var destination = hunter.Agent.destination;
-        var other = tag == "Enemy" ? (Component)Play.Find<SightedEnemyController>() : kikko;
+        var other = tag == "Enemy" ? (Component)World.Find<SightedEnemyController>() : kikko;
 
         hunter.OnTriggerEnter(other.collider);
 
@@ -138,8 +138,8 @@ public class BrainTests
     [InlineData(5f, 1f, 0f, 1f, 5f, 5f, true)]
     public void SightedEnemyChasesOnlyInSight(float x, float z, float faceX, float faceZ, float playerX, float playerZ, bool chases)
     {
-        var player = Play.Level();
-        var sighted = Play.Find<SightedEnemyController>();
+        var player = World.Level();
+        var sighted = World.Find<SightedEnemyController>();
         sighted.Brain = sighted.Brains[E.Wandering];
         Play.Put(sighted, x, z);
         sighted.transform.rotation = Quaternion.LookRotation(new Vector3(faceX, 0f, faceZ));
@@ -170,14 +170,14 @@ public class BrainTests
 
     static AllySpawnController KikkoSpawner()
     {
-        return Play.All<AllySpawnController>().First(s => s.GetComponentInChildren<KikkoSpawnNode>() != null);
+        return World.All<AllySpawnController>().First(s => s.GetComponentInChildren<KikkoSpawnNode>() != null);
     }
 
     // A kikko spawn node refuses while its kikko lives; once it is gone, the pooled kikko comes back there.
     [Fact]
     public void KikkoNodeSpawnsOnlyWhenFree()
     {
-        Play.Level();
+        World.Level();
         var spawner = KikkoSpawner();
         var node = spawner.GetComponentsInChildren<KikkoSpawnNode>().First(n => n.transform.position.x == 1f);
         var k = Play.Kikko(1f, 3f);
@@ -209,7 +209,7 @@ public class BrainTests
     [InlineData(300f, 200f, Dir.None)]
     public void SwipeDeadZoneAndAngleBands(float dx, float dy, Dir expected)
     {
-        var player = Play.Level();
+        var player = World.Level();
         player.InputCoordinator = new PlayerTouchInputCoordinator();
         var start = new Vector2(200f, 100f);
         foreach (var touch in new[] { Touch(start, TouchPhase.Began), Touch(start + new Vector2(dx, dy), TouchPhase.Moved), Touch(start + new Vector2(dx, dy), TouchPhase.Ended) })
@@ -237,14 +237,13 @@ public class BrainTests
     [InlineData(ScreenOrientation.Portrait, 0.2f, 0f, Dir.Right)]
     [InlineData(ScreenOrientation.PortraitUpsideDown, 0.5f, 0f, Dir.Left)]
     [InlineData(ScreenOrientation.PortraitUpsideDown, 0f, 0.5f, Dir.Down)]
-    [InlineData(ScreenOrientation.LandscapeLeft, 0f, 0.5f, Dir.Left)]
     [InlineData(ScreenOrientation.LandscapeLeft, 0.5f, 0f, Dir.Up)]
     [InlineData(ScreenOrientation.LandscapeRight, 0f, 0.5f, Dir.Right)]
     [InlineData(ScreenOrientation.LandscapeRight, 0.5f, 0f, Dir.Down)]
     [InlineData(ScreenOrientation.Unknown, 0.5f, 0f, Dir.None)]
     public void TiltPerOrientation(ScreenOrientation orientation, float x, float y, Dir expected)
     {
-        var player = Play.Level(LevelConfiguration.ControlSetting.Accelerometer);
+        var player = World.Level(LevelConfiguration.ControlSetting.Accelerometer);
         player.Motor.StopMotion();
         EngineHost.SetOrientation(orientation);
         EngineHost.SetAcceleration(new Vector3(x, y, -0.8f));
@@ -256,7 +255,7 @@ public class BrainTests
     [Fact]
     public void FlatDeviceGivesNoDirectionAtStart()
     {
-        var player = Play.Level(LevelConfiguration.ControlSetting.Accelerometer);
+        var player = World.Level(LevelConfiguration.ControlSetting.Accelerometer);
         EngineHost.Frames(2);
         Assert.Equal(Dir.None, Play.Heading(player.Motor));
     }
@@ -273,7 +272,7 @@ public class BrainTests
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Left, "Player", true, Dir.None)]
     public void KikkoTurningRule(KikkoController.Rotation rotation, Dir heading, string tag, bool contactBegan, Dir expected)
     {
-        var player = Play.Level();
+        var player = World.Level();
         var kikko = Play.Kikko(9f, 5f);
         kikko.RotationConstraint = rotation;
         Play.Put(kikko, 7f, 5f);

@@ -2,9 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -18,7 +16,7 @@ public class LeaderboardTests : IDisposable
     {
         server.Start();
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
-        RecordsWorld.Clean(boot: true);
+        World.Clean(boot: true);
     }
 
     public void Dispose()
@@ -37,7 +35,7 @@ public class LeaderboardTests : IDisposable
 
     static void Wait(Func<bool> done)
     {
-        Assert.True(RecordsWorld.StepUntil(done, 1000, 5), "no answer from the leaderboard");
+        Assert.True(World.Until(done, 1000, 5), "no answer from the leaderboard");
     }
 
     /// <summary>The user's overall score (one level's best) posted as after a level, with delegates.</summary>
@@ -55,9 +53,10 @@ public class LeaderboardTests : IDisposable
     [Fact]
     public void LeaderboardJob_LevelEndPostsTheConnectedUsersOverallScore()
     {
+        World.Level();
         Connect("ann-1", "Ann");
         UserProgressionContext.CurrentContext.SetLevelBestScore("Level2", 40);
-        RecordsWorld.PlayToVictory(LevelConfiguration.DifficultySetting.Easy);
+        RecordsWorld.PlayToVictory();
 
         LeaderboardEntry entry = null;
         var asking = false;
@@ -108,7 +107,7 @@ public class LeaderboardTests : IDisposable
         var total = -1;
         Leaderboard.RequestUserScoreList(1, 10, (c, entries, count) => { page = entries; total = count; }, c => answers++);
         Wait(() => page != null);
-        RecordsWorld.StepUntil(() => false, 20, 5);
+        World.Until(() => false, 20, 5);
         Assert.Equal(0, answers);
         Assert.Empty(page);
         Assert.Equal(0, total);
@@ -146,25 +145,12 @@ public class LeaderboardTests : IDisposable
     }
 }
 
-/// <summary>Sign-in through the Facebook stand-in: no session at start, the account from FACEBOOK_STANDIN_USER.</summary>
-public class SocialTests : IDisposable
+/// <summary>Sign-in through the Facebook stand-in: no session at start, the account from FACEBOOK_STANDIN_USER (cleared by World).</summary>
+public class SocialTests
 {
-    readonly StringWriter log = new StringWriter();
-
     public SocialTests()
     {
-        typeof(FacebookAndroid).GetField("account", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        foreach (var name in new[] { "loginSucceededEvent", "loginFailedEvent" })
-            typeof(FacebookManager).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        ((Queue<Action>)typeof(FacebookManager).GetField("pending", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        RecordsWorld.Clean(boot: true);
-        EngineHost.Log = log;
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Log = Console.Out;
-        Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", null);
+        World.Clean(boot: true);
     }
 
     [Fact]
@@ -177,14 +163,14 @@ public class SocialTests : IDisposable
         var succeeded = false;
         social.LoginSucceeded += () => succeeded = true;
         social.login();
-        Assert.True(RecordsWorld.StepUntil(() => succeeded, 30));
+        Assert.True(World.Until(() => succeeded, 30));
         Assert.True(social.isSessionValid());
         Assert.Equal("42|Ann Lee|ann", social.FacebookId + "|" + social.FacebookFullname + "|" + social.FacebookNickname);
 
         social.postMessage("Capsman", "Scored 900", "http://example.com/game");
-        Assert.Contains("stream.publish", log.ToString());
-        Assert.Contains("caption=Scored 900", log.ToString());
-        Assert.Contains("link=http://example.com/game", log.ToString());
+        Assert.Contains("stream.publish", World.Log.ToString());
+        Assert.Contains("caption=Scored 900", World.Log.ToString());
+        Assert.Contains("link=http://example.com/game", World.Log.ToString());
     }
 
     [Fact]
@@ -196,8 +182,8 @@ public class SocialTests : IDisposable
         social.LoginFailed += e => error = e;
         social.LoginSucceeded += () => succeeded = true;
         social.login();
-        Assert.True(RecordsWorld.StepUntil(() => error != null, 30));
-        RecordsWorld.StepUntil(() => false, 5);
+        Assert.True(World.Until(() => error != null, 30));
+        World.Until(() => false, 5);
         Assert.False(succeeded);
         Assert.False(social.isSessionValid());
         Assert.Equal(string.Empty, social.FacebookId);

@@ -1,86 +1,29 @@
 // Jobs 1-5: launch, menu navigation, options, level selection and play, difficulty; through the example's scenes.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The booted example with its own log and preferences file; taps find their button by screen tag and name.</summary>
+/// <summary>Menu lookups: tabs by name, texts and the icon an EnumeratedComponentController shows, the environment camera.</summary>
 static class Menu
 {
-    public static StringWriter Log;
-
-    /// <summary>A clean start (fresh preferences file) or a restart (same file, fresh game contexts); a key skips the splash.</summary>
-    public static void Start(bool restart = false, bool skipSplash = true)
-    {
-        if (!restart)
-            Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N") + ".prefs"));
-        UserPreferencesContext.CurrentContext = null;
-        foreach (var field in new[] { "currentContext", "knownContextNames" })
-            typeof(UserProgressionContext).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        typeof(NotificationCenter).GetField("defaultCenter", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        EngineHost.Log = Log = new StringWriter();
-        ExampleGame.Boot();
-        if (skipSplash)
-            Run("frames 3", "key Space", "frames 3");
-    }
-
-    public static void Run(params string[] lines)
-    {
-        foreach (var line in lines)
-            Commands.Execute(line);
-    }
-
-    /// <summary>The log written since the last call.</summary>
-    public static string Since()
-    {
-        var text = Log.ToString();
-        Log.GetStringBuilder().Clear();
-        return text;
-    }
-
-    public static GameObject Named(string screenTag, string name)
-    {
-        return EngineHost.SceneObjects.FirstOrDefault(go => go.active && go.name == name && go.transform.root.gameObject.tag == screenTag);
-    }
-
-    public static void Tap(string screenTag, string name)
-    {
-        var p = Named(screenTag, name).transform.position;
-        Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y));
-    }
-
     public static void TapTab(string tab)
     {
-        Tap(MainMenuController.MenuTabBarName, EngineHost.SceneObjects.First(go => go.name.EndsWith(" " + tab + " Tab")).name);
-        Run("frames 2");
+        World.Tap(MainMenuController.MenuTabBarName, EngineHost.SceneObjects.First(go => go.name.EndsWith(" " + tab + " Tab")).name);
+        World.Run("frames 2");
     }
 
     public static string Text(string screenTag, string name)
     {
-        return Named(screenTag, name).GetComponentInChildren<TextMesh>().text;
+        return World.Named(screenTag, name).GetComponentInChildren<TextMesh>().text;
     }
 
     /// <summary>The name of the one icon an EnumeratedComponentController shows.</summary>
     public static string Shown(string screenTag, string name)
     {
-        var icons = EngineHost.GetField<List<UIComponent>>(Named(screenTag, name).GetComponent<EnumeratedComponentController>(), "components");
+        var icons = EngineHost.GetField<List<UIComponent>>(World.Named(screenTag, name).GetComponent<EnumeratedComponentController>(), "components");
         return string.Join(",", icons.Where(icon => !icon.Hidden).Select(icon => icon.name));
-    }
-
-    public static T Find<T>() where T : Component
-    {
-        return EngineHost.SceneObjects.Where(go => go.active).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-    }
-
-    public static bool StepUntil(Func<bool> done, int frames)
-    {
-        for (var i = 0; i < frames && !done(); i++)
-            EngineHost.Step();
-        return done();
     }
 
     public static Animation EnvironmentCamera
@@ -98,23 +41,23 @@ public class MenuTests
     [Fact]
     public void LaunchJob_SplashLogosPlayInTurnThenTitleShowsWithTabBarLocalizedTextsAndMusic()
     {
-        Menu.Start(skipSplash: false);
-        Assert.True(Menu.StepUntil(() => GameObject.FindWithTag(MainMenuController.SplashscreenMenuName) != null, 10));
+        World.Clean(boot: true);
+        Assert.True(World.Until(() => GameObject.FindWithTag(MainMenuController.SplashscreenMenuName) != null, 10));
         EngineHost.Frames(2);
         Assert.Null(GameObject.FindWithTag(TabBar));
         var splash = GameObject.FindWithTag(MainMenuController.SplashscreenMenuName).GetComponent<SplashscreenController>();
         Func<string, Animation> logo = field => EngineHost.GetField<GameObject>(splash, field).animation;
-        Assert.True(Menu.StepUntil(() => logo("Logo1Object").isPlaying, 60));
+        Assert.True(World.Until(() => logo("Logo1Object").isPlaying, 60));
         Assert.False(logo("Logo2aObject").isPlaying);
-        Assert.True(Menu.StepUntil(() => !logo("Logo1Object").isPlaying, 90));
+        Assert.True(World.Until(() => !logo("Logo1Object").isPlaying, 90));
         Assert.True(logo("Logo2aObject").isPlaying && logo("Logo2bObject").isPlaying);
         Assert.False(logo("Logo3Object").isPlaying);
-        Assert.True(Menu.StepUntil(() => !logo("Logo2aObject").isPlaying, 90));
+        Assert.True(World.Until(() => !logo("Logo2aObject").isPlaying, 90));
         Assert.True(logo("Logo3Object").isPlaying);
         Assert.Null(GameObject.FindWithTag(Title));
-        Assert.DoesNotContain("[music]", Menu.Log.ToString());
+        Assert.DoesNotContain("[music]", World.Log.ToString());
 
-        Assert.True(Menu.StepUntil(() => GameObject.FindWithTag(Title) != null, 90));
+        Assert.True(World.Until(() => GameObject.FindWithTag(Title) != null, 90));
         EngineHost.Step();
         Assert.Null(GameObject.FindWithTag(MainMenuController.SplashscreenMenuName));
         Assert.NotNull(GameObject.FindWithTag(TabBar));
@@ -122,14 +65,14 @@ public class MenuTests
         Assert.Equal("Eat, run and escape the maze", Menu.Text(Title, "Subtitle"));
         Assert.Equal(SoundEngine.MusicMenu, SoundEngine.DefaultEngine.MusicAudioSource.clip.name);
         Assert.True(SoundEngine.DefaultEngine.MusicAudioSource.isPlaying);
-        Assert.Contains("[music] " + SoundEngine.MusicMenu, Menu.Log.ToString());
+        Assert.Contains("[music] " + SoundEngine.MusicMenu, World.Log.ToString());
     }
 
     [Fact]
     public void LaunchJob_AKeySkipsTheSplashLogos()
     {
-        Menu.Start(skipSplash: false);
-        Menu.Run("frames 3", "key Space", "frames 2");
+        World.Clean(boot: true);
+        World.Run("frames 3", "key Space", "frames 2");
         Assert.NotNull(GameObject.FindWithTag(Title));
         Assert.NotNull(GameObject.FindWithTag(TabBar));
         Assert.Null(GameObject.FindWithTag(MainMenuController.SplashscreenMenuName));
@@ -138,12 +81,12 @@ public class MenuTests
     [Fact]
     public void NavigationJob_TabsSwitchScreensRetapDoesNothingEscapeGoesHomeThenQuits()
     {
-        Menu.Start();
-        Menu.Since();
+        World.ToTitle();
+        World.Since();
         Menu.TapTab("Options");
         Assert.NotNull(GameObject.FindWithTag(Options));
         Assert.Null(GameObject.FindWithTag(Title));
-        Assert.Contains("[sound] Selection", Menu.Since());
+        Assert.Contains("[sound] Selection", World.Since());
         Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan Out"));
 
         Menu.TapTab("Levels");
@@ -151,46 +94,46 @@ public class MenuTests
         Assert.Null(GameObject.FindWithTag(Options));
         Assert.Equal(Levels, MainMenuController.DefaultController.CurrentScreenName);
         UserPreferencesContext.CurrentContext.LevelName = "Level2";
-        Menu.Since();
+        World.Since();
         Menu.TapTab("Levels");
-        Assert.DoesNotContain("[scene]", Menu.Since());
+        Assert.DoesNotContain("[scene]", World.Since());
         Assert.Equal(string.Empty, Menu.Text(Levels, "Level Name"));
 
-        Menu.Run("frames 40", "key Escape");
+        World.Run("frames 40", "key Escape");
         Assert.NotNull(GameObject.FindWithTag(Title));
         Assert.Null(GameObject.FindWithTag(Levels));
         Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan In"));
         Assert.False(EngineHost.QuitRequested);
-        Menu.Run("key Escape");
+        World.Run("key Escape");
         Assert.True(EngineHost.QuitRequested);
     }
 
     [Fact]
     public void OptionsJob_TogglesMuteAndShowIconsCyclesShowTheirSetting()
     {
-        Menu.Start();
+        World.ToTitle();
         Menu.TapTab("Options");
         var preferences = UserPreferencesContext.CurrentContext;
         var engine = SoundEngine.DefaultEngine;
         Assert.Equal("1 On", Menu.Shown(Options, "Sound"));
-        Menu.Since();
+        World.Since();
 
-        Menu.Tap(Options, "Sound");
+        World.Tap(Options, "Sound");
         Assert.False(preferences.SoundEnabled);
         Assert.True(engine.SfxMuted);
         Assert.Equal("0 Off", Menu.Shown(Options, "Sound"));
-        Menu.Tap(Options, "Music");
+        World.Tap(Options, "Music");
         Assert.False(preferences.MusicEnabled);
         Assert.True(engine.MusicMuted);
         Assert.False(engine.MusicAudioSource.isPlaying);
         Assert.Equal("0 Off", Menu.Shown(Options, "Music"));
-        Assert.DoesNotContain("[sound]", Menu.Since());
+        Assert.DoesNotContain("[sound]", World.Since());
 
-        Menu.Tap(Options, "Music");
+        World.Tap(Options, "Music");
         Assert.True(engine.MusicAudioSource.isPlaying);
         Assert.Equal("1 On", Menu.Shown(Options, "Music"));
-        Menu.Tap(Options, "Difficulty");
-        Menu.Tap(Options, "Control");
+        World.Tap(Options, "Difficulty");
+        World.Tap(Options, "Control");
         Assert.Equal(LevelConfiguration.DifficultySetting.Normal, preferences.LevelDifficultySetting);
         Assert.Equal(LevelConfiguration.ControlSetting.VirtualDpad, preferences.ControlSetting);
         Assert.Equal("1 Normal", Menu.Shown(Options, "Difficulty"));
@@ -203,20 +146,20 @@ public class MenuTests
     [InlineData("resume", false)]
     public void OptionsJob_PreferencesSavedOnPauseOrQuitAreReadBackOnTheNextStart(string trigger, bool saved)
     {
-        Menu.Start();
+        World.ToTitle();
         Menu.TapTab("Options");
         foreach (var button in new[] { "Sound", "Music", "Difficulty", "Difficulty", "Control" })
-            Menu.Tap(Options, button);
+            World.Tap(Options, button);
         if (trigger == "quit")
-            Menu.Run("key Escape", "key Escape");
+            World.Run("key Escape", "key Escape");
         else
-            Menu.Run(trigger);
-        Assert.Equal(saved, Menu.Log.ToString().Contains("[prefs] saved"));
+            World.Run(trigger);
+        Assert.Equal(saved, World.Log.ToString().Contains("[prefs] saved"));
 
-        Menu.Start(restart: true);
+        World.ToTitle(restart: true);
         Assert.Equal(saved, SoundEngine.DefaultEngine.SfxMuted);
         Assert.Equal(saved, SoundEngine.DefaultEngine.MusicMuted);
-        Assert.Equal(!saved, Menu.Log.ToString().Contains("[music]"));
+        Assert.Equal(!saved, World.Log.ToString().Contains("[music]"));
         Menu.TapTab("Options");
         Assert.Equal(saved ? "0 Off" : "1 On", Menu.Shown(Options, "Sound"));
         Assert.Equal(saved ? "0 Off" : "1 On", Menu.Shown(Options, "Music"));
@@ -227,7 +170,7 @@ public class MenuTests
     [Fact]
     public void LevelJob_LevelScreenShowsLevelBestScoreAndSettingsAndPlayLoadsTheLevelWithHudAndMusic()
     {
-        Menu.Start();
+        World.ToTitle();
         UserPreferencesContext.CurrentContext.LevelName = "Level2";
         UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
         UserProgressionContext.CurrentContext.SetLevelBestScore("Level2", 1234);
@@ -237,38 +180,36 @@ public class MenuTests
         Assert.Equal("2 Hard", Menu.Shown(Levels, "Difficulty"));
         Assert.Equal("0 Touch", Menu.Shown(Levels, "Control"));
 
-        Menu.Since();
-        Menu.Tap(Levels, "Play");
-        Menu.Run("frames 3");
+        World.Since();
+        World.Tap(Levels, "Play");
+        World.Run("frames 3");
         Assert.Equal(new[] { "Level2", "InGameHUD" }, EngineHost.LoadedScenes);
-        Assert.NotNull(Menu.Find<GameplayController>());
-        Assert.NotNull(Menu.Find<InGameHudController>());
+        Assert.NotNull(World.Find<GameplayController>());
+        Assert.NotNull(World.Find<InGameHudController>());
         Assert.Null(GameObject.FindWithTag(TabBar));
         Assert.Equal(SoundEngine.MusicPlaying, SoundEngine.DefaultEngine.MusicAudioSource.clip.name);
         Assert.True(SoundEngine.DefaultEngine.MusicAudioSource.isPlaying);
-        Assert.Contains("[music] " + SoundEngine.MusicPlaying, Menu.Since());
+        Assert.Contains("[music] " + SoundEngine.MusicPlaying, World.Since());
     }
 
     static Dictionary<string, float> LevelValues(LevelConfiguration.DifficultySetting difficulty, out float factor)
     {
-        Menu.Start();
-        UserPreferencesContext.CurrentContext.LevelDifficultySetting = difficulty;
-        AppController.SharedAppController.LoadLevel();
-        EngineHost.Frames(5);
-        factor = EngineHost.GetField<float[]>(Menu.Find<GameplayController>(), "difficultyFactors")[(int)difficulty];
+        World.Level(difficulty: difficulty);
+        EngineHost.Frames(2);
+        factor = EngineHost.GetField<float[]>(World.Find<GameplayController>(), "difficultyFactors")[(int)difficulty];
         var entry = new GameObject("Entry").AddComponent<ConstantScoreEntryController>();
         EngineHost.SetField(entry, "modifiedByDifficulty", true);
-        Menu.Find<PlayerController>().Score.AddEntry(entry);
-        var enemy = Menu.Find<SightedEnemyController>();
+        World.Find<PlayerController>().Score.AddEntry(entry);
+        var enemy = World.Find<SightedEnemyController>();
         var values = new Dictionary<string, float>
         {
-            { "up player respawn", Menu.Find<PlayerSpawnController>().RespawnTimeout },
-            { "down lifetime", Menu.Find<PlayerTimerCoordinator>().PlayerLifetimer.MaxTime },
-            { "target", Menu.Find<ItemCollectionObjectiveController>().TargetNumberOfItems },
-            { "down kikko time", Menu.Find<KikkoController>().TimeAwarded },
-            { "down grace interval", Menu.Find<GraceTimeBonusController>().GraceInterval },
-            { "down super power", Menu.Find<SuperCapsController>().EmpowerDuration },
-            { "down enemy respawn", Menu.Find<EnemySpawnController>().RespawnTimeout },
+            { "up player respawn", World.Find<PlayerSpawnController>().RespawnTimeout },
+            { "down lifetime", World.Find<PlayerTimerCoordinator>().PlayerLifetimer.MaxTime },
+            { "target", World.Find<ItemCollectionObjectiveController>().TargetNumberOfItems },
+            { "down kikko time", World.Find<KikkoController>().TimeAwarded },
+            { "down grace interval", World.Find<GraceTimeBonusController>().GraceInterval },
+            { "down super power", World.Find<SuperCapsController>().EmpowerDuration },
+            { "down enemy respawn", World.Find<EnemySpawnController>().RespawnTimeout },
             { "up enemy detection", enemy.PlayerDetectionDistance },
             { "score modifier", entry.DifficultyModifier },
         };
@@ -302,18 +243,18 @@ public class MenuTests
     [Fact]
     public void MainMenu_SecondaryTabsShareOnePanAndLoadedScreensAreReused()
     {
-        Menu.Start();
+        World.ToTitle();
         Menu.TapTab("Options");
-        Menu.Run("frames 40");
+        World.Run("frames 40");
         Assert.False(Menu.EnvironmentCamera.isPlaying);
         Menu.TapTab("Levels");
         Assert.NotNull(GameObject.FindWithTag(Levels));
         Assert.False(Menu.EnvironmentCamera.isPlaying);
         Menu.TapTab("Home");
         Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan In"));
-        Menu.Since();
+        World.Since();
         Menu.TapTab("Options");
-        Assert.DoesNotContain("[scene]", Menu.Since());
+        Assert.DoesNotContain("[scene]", World.Since());
         Assert.NotNull(GameObject.FindWithTag(Options));
         Assert.Null(GameObject.FindWithTag(Title));
         Assert.True(Menu.EnvironmentCamera.IsPlaying("Pan Out"));
@@ -324,26 +265,26 @@ public class MenuTests
     [InlineData("Control", "0 Touch")]
     public void LevelSelection_SettingCyclesWrapFromTheLastValueToTheFirst(string setting, string firstIcon)
     {
-        Menu.Start();
+        World.ToTitle();
         UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
         UserPreferencesContext.CurrentContext.ControlSetting = LevelConfiguration.ControlSetting.Accelerometer;
         Menu.TapTab("Levels");
-        Menu.Since();
-        Menu.Tap(Levels, setting);
+        World.Since();
+        World.Tap(Levels, setting);
         Assert.Equal(firstIcon, Menu.Shown(Levels, setting));
         Assert.Equal(firstIcon.Substring(2), setting == "Control" ? UserPreferencesContext.CurrentContext.ControlSetting.ToString()
             : UserPreferencesContext.CurrentContext.LevelDifficultySetting.ToString());
-        Assert.Contains("[sound] Selection", Menu.Since());
+        Assert.Contains("[sound] Selection", World.Since());
     }
 
     [Fact]
     public void App_PlayOnTheTitleWithNoLevelChosenStoresAndLoadsTheFirstLevel()
     {
-        Menu.Start();
+        World.ToTitle();
         Assert.Equal(string.Empty, UserPreferencesContext.CurrentContext.LevelName);
-        Menu.Since();
-        Menu.Tap(Title, "Play");
-        Assert.Contains("[sound] Selection", Menu.Since());
+        World.Since();
+        World.Tap(Title, "Play");
+        Assert.Contains("[sound] Selection", World.Since());
         Assert.Equal("Level1", UserPreferencesContext.CurrentContext.LevelName);
         Assert.Equal("Level1", EngineHost.LoadedScenes[0]);
     }
@@ -354,7 +295,7 @@ public class MenuTests
     [InlineData("Gone", "Level1")]
     public void App_LoadNextLevelStoresAndLoadsTheFollowingLevelWrapping(string current, string next)
     {
-        Menu.Start();
+        World.ToTitle();
         UserPreferencesContext.CurrentContext.LevelName = current;
         AppController.SharedAppController.LoadNextLevel();
         EngineHost.Step();

@@ -1,74 +1,27 @@
 // Jobs 6-19: playing a level of the example, from typed commands and frames on the engine stand-in.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Dir = CharacterMotor.Direction;
 using Control = LevelConfiguration.ControlSetting;
 
-/// <summary>A clean world with a level of the example loaded (fresh preferences, the game's static contexts forgotten), and lookups.</summary>
+/// <summary>Level lookups: the player, kikkos by cell, headings, icons, brains and positions.</summary>
 static class Play
 {
-    public static StringWriter Log;
-
-    public static PlayerController Level(Control control = Control.Touch)
-    {
-        Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N") + ".prefs"));
-        Forget(typeof(UserPreferencesContext), "currentContext");
-        Forget(typeof(UserProgressionContext), "currentContext", "knownContextNames");
-        Forget(typeof(NotificationCenter), "defaultCenter");
-        ExampleGame.Boot();
-        EngineHost.Log = Log = new StringWriter();
-        EngineHost.Frames(2);
-        UserPreferencesContext.CurrentContext.ControlSetting = control;
-        UserPreferencesContext.CurrentContext.LevelName = "Level1";
-        AppController.SharedAppController.LoadLevel();
-        EngineHost.Frames(3);
-        return Player;
-    }
-
-    public static void Forget(Type type, params string[] fields)
-    {
-        foreach (var field in fields)
-            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     public static PlayerController Player
     {
         get { var go = GameObject.FindWithTag("Player"); return go == null ? null : go.GetComponent<PlayerController>(); }
     }
 
-    public static IEnumerable<T> All<T>() where T : Component
-    {
-        return EngineHost.SceneObjects.Where(go => go != null && go.active).Select(go => go.GetComponent<T>()).Where(c => c != null);
-    }
-
-    public static T Find<T>() where T : Component { return All<T>().FirstOrDefault(); }
-
     /// <summary>The kikko spawned at that cell (K, L, M nodes).</summary>
     public static KikkoController Kikko(float x, float z)
     {
-        return All<KikkoController>().OrderBy(k => Vector3.Distance(k.transform.position, new Vector3(x, 0f, z))).First();
+        return World.All<KikkoController>().OrderBy(k => Vector3.Distance(k.transform.position, new Vector3(x, 0f, z))).First();
     }
 
     public static void Put(Component c, float x, float z) { c.transform.position = new Vector3(x, 0f, z); }
-
-    /// <summary>Frames until done; false if it never is.</summary>
-    public static bool Until(Func<bool> done, int frames = 300)
-    {
-        for (var i = 0; i < frames && !done(); i++)
-            EngineHost.Step();
-        return done();
-    }
-
-    public static void Run(params string[] lines)
-    {
-        foreach (var line in lines)
-            Commands.Execute(line);
-    }
 
     /// <summary>Where the motor heads: its direction, else the turn it waits for.</summary>
     public static Dir Heading(CharacterMotor motor)
@@ -97,7 +50,7 @@ public class PlayTests
     [Fact]
     public void MotorMovesAlongCorridorsTurnsWhereFreeAndStopsAtWalls()
     {
-        var motor = Play.Level().Motor;
+        var motor = World.Level().Motor;
         motor.DesiredDirection = Dir.Up;
         EngineHost.Frames(5);
         Assert.Equal(Dir.None, motor.CurrentDirection);
@@ -108,10 +61,10 @@ public class PlayTests
         motor.DesiredDirection = Dir.Up;
         EngineHost.Frames(2);
         Assert.Equal(Dir.Left, motor.CurrentDirection);
-        Assert.True(Play.Until(() => motor.CurrentDirection == Dir.Up, 20));
+        Assert.True(World.Until(() => motor.CurrentDirection == Dir.Up, 20));
         Assert.Equal(5f, motor.transform.position.x);
 
-        Assert.True(Play.Until(() => motor.CurrentDirection == Dir.None, 40));
+        Assert.True(World.Until(() => motor.CurrentDirection == Dir.None, 40));
         Play.AssertAt(5f, 7f, motor);
     }
 
@@ -119,10 +72,10 @@ public class PlayTests
     [Fact]
     public void MouseDragSteersPastTheDeadZone()
     {
-        var player = Play.Level();
-        Play.Run("drag 240 160 260 165", "frames 5");
+        var player = World.Level();
+        World.Run("drag 240 160 260 165", "frames 5");
         Assert.Equal(Dir.None, Play.Heading(player.Motor));
-        Play.Run("drag 240 160 140 160", "frames 5");
+        World.Run("drag 240 160 140 160", "frames 5");
         Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
         Assert.True(player.transform.position.x < 6f);
     }
@@ -134,10 +87,10 @@ public class PlayTests
     [InlineData(20, 30, Dir.None)]
     public void PadButtonsSteer(int x, int y, Dir expected)
     {
-        var player = Play.Level(Control.VirtualDpad);
-        var hud = Play.Find<InGameHudController>();
+        var player = World.Level(Control.VirtualDpad);
+        var hud = World.Find<InGameHudController>();
         Assert.False(hud.UpButtonComponent.ParentComponent.Hidden);
-        Play.Run("click " + x + " " + y, "frames 3");
+        World.Run("click " + x + " " + y, "frames 3");
         Assert.Equal(expected, player.Motor.CurrentDirection);
     }
 
@@ -145,11 +98,11 @@ public class PlayTests
     [Fact]
     public void TiltSteersAndShowsTheArrow()
     {
-        var player = Play.Level(Control.Accelerometer);
-        var hud = Play.Find<InGameHudController>();
+        var player = World.Level(Control.Accelerometer);
+        var hud = World.Find<InGameHudController>();
         Assert.False(hud.TiltControlIcon.Hidden);
         Assert.True(hud.DirectionArrowIcons.MainComponent.Hidden);
-        Play.Run("orientation LandscapeLeft", "tilt 0 0.6 0", "frames 5");
+        World.Run("orientation LandscapeLeft", "tilt 0 0.6 0", "frames 5");
         Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
         Assert.False(hud.DirectionArrowIcons.MainComponent.Hidden);
         Assert.Equal((int)Dir.Left, Play.VisibleIndex(hud.DirectionArrowIcons));
@@ -159,13 +112,13 @@ public class PlayTests
     [Fact]
     public void KeysSteerWithTheKeyCoordinator()
     {
-        var player = Play.Level();
+        var player = World.Level();
         player.InputCoordinator = new PlayerKeyInputCoordinator();
-        Play.Run("key A", "frames 3");
+        World.Run("key A", "frames 3");
         Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
-        Play.Run("key RightArrow", "frames 3");
+        World.Run("key RightArrow", "frames 3");
         Assert.Equal(Dir.Right, player.Motor.CurrentDirection);
-        Play.Run("key W", "frames 3");
+        World.Run("key W", "frames 3");
         Assert.Contains(Dir.Up, new[] { player.Motor.CurrentDirection, player.Motor.DesiredDirection });
     }
 
@@ -174,39 +127,39 @@ public class PlayTests
     [Fact]
     public void KikkosGetCaughtCollectedTurnAndRespawn()
     {
-        var player = Play.Level();
+        var player = World.Level();
         KikkoController k = Play.Kikko(1, 3), l = Play.Kikko(11, 3), m = Play.Kikko(9, 5);
-        var sighted = Play.Find<SightedEnemyController>();
-        Assert.True(Play.Until(() => !sighted.IsIntangible(), 60));
+        var sighted = World.Find<SightedEnemyController>();
+        Assert.True(World.Until(() => !sighted.IsIntangible(), 60));
         sighted.transform.position = k.transform.position;
         EngineHost.Frames(2);
         Assert.True(k.IsBeingCollected());
-        Assert.Contains("[sound] EnemyEatBean", Play.Log.ToString());
-        Assert.True(Play.Until(() => !k.gameObject.active, 20));
+        Assert.Contains("[sound] EnemyEatBean", World.Log.ToString());
+        Assert.True(World.Until(() => !k.gameObject.active, 20));
         var goneAt = Time.time;
 
         player.Lifetimer.Time = 30f;
         player.SetDesiredDirection(Dir.Right);
         var before = 0f;
-        Assert.True(Play.Until(() => { if (m.IsBeingCollected()) return true; before = player.Lifetimer.Time; return false; }, 90));
+        Assert.True(World.Until(() => { if (m.IsBeingCollected()) return true; before = player.Lifetimer.Time; return false; }, 90));
         Assert.InRange(player.Lifetimer.Time - before, 4.9f, 5f);
-        Assert.Contains("[sound] PlayerEatBean", Play.Log.ToString());
+        Assert.Contains("[sound] PlayerEatBean", World.Log.ToString());
         Assert.Equal(0, player.Inventory.NumberOfItemsWithTag(LevelScenes.ItemTag));
         EngineHost.RunSeconds(0.6f);
         Assert.Equal(1, player.Inventory.NumberOfItemsWithTag(LevelScenes.ItemTag));
         Assert.Equal(100, player.Score.PointsTotalForCategory("Kikkos"));
         Assert.False(m.gameObject.active);
 
-        Assert.True(Play.Until(() => l.Motor.CurrentDirection == Dir.Up, 30));   // clockwise after Left
+        Assert.True(World.Until(() => l.Motor.CurrentDirection == Dir.Up, 30));   // clockwise after Left
         Assert.Equal(7f, l.transform.position.x);
         sighted.transform.position = l.transform.position;
         EngineHost.Frames(2);
         Assert.True(l.IsBeingCollected());
 
-        Assert.True(Play.Until(() => k.gameObject.active, 90));
+        Assert.True(World.Until(() => k.gameObject.active, 90));
         Assert.InRange(Time.time - goneAt, 2.95f, 3.1f);
         Assert.False(m.gameObject.active || l.gameObject.active);
-        Assert.Contains(Play.All<KikkoSpawnNode>(), n => Vector3.Distance(n.transform.position, k.transform.position) < 0.01f);
+        Assert.Contains(World.All<KikkoSpawnNode>(), n => Vector3.Distance(n.transform.position, k.transform.position) < 0.01f);
         Assert.Equal(100, player.Score.PointsTotalForCategory("Kikkos"));
     }
 
@@ -214,10 +167,10 @@ public class PlayTests
     [Fact]
     public void GraceBonusFreezesTheLifetime()
     {
-        var player = Play.Level();
+        var player = World.Level();
         Play.Put(player, 9f, 7f);
         player.SetDesiredDirection(Dir.Right);
-        Assert.True(Play.Until(() => player.Lifetimer.TimeScale == 0f, 40));
+        Assert.True(World.Until(() => player.Lifetimer.TimeScale == 0f, 40));
         var frozen = player.Lifetimer.Time;
         Assert.Equal(50, player.Score.PointsTotalForCategory("Bonus"));
         EngineHost.RunSeconds(4.8f);
@@ -232,13 +185,13 @@ public class PlayTests
     [Fact]
     public void SuperPowerMakesEnemiesFleeAndDie()
     {
-        var player = Play.Level();
-        var sighted = Play.Find<SightedEnemyController>();
-        var hunter = Play.Find<EntityHunterEnemyController>();
+        var player = World.Level();
+        var sighted = World.Find<SightedEnemyController>();
+        var hunter = World.Find<EntityHunterEnemyController>();
         EngineHost.RunSeconds(2f);
         Play.Put(player, 3f, 7f);
         player.SetDesiredDirection(Dir.Left);
-        Assert.True(Play.Until(() => Play.Is(player, PlayerController.BrainStates.Empowered), 40));
+        Assert.True(World.Until(() => Play.Is(player, PlayerController.BrainStates.Empowered), 40));
         Assert.True(player.IsIntangible());
         Assert.NotNull(player.transform.Find("SuperCapsEffect"));
         Assert.True(Play.Is(sighted, EnemyController.BrainStates.Fleeing) && Play.Is(hunter, EnemyController.BrainStates.Fleeing));
@@ -251,7 +204,7 @@ public class PlayTests
         EngineHost.RunSeconds(1.1f);
         Assert.False(sighted.gameObject.active);
 
-        Assert.True(Play.Until(() => !Play.Is(player, PlayerController.BrainStates.Empowered), 250));
+        Assert.True(World.Until(() => !Play.Is(player, PlayerController.BrainStates.Empowered), 250));
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Idle));
         Assert.False(player.IsIntangible());
         EngineHost.Step();
@@ -263,11 +216,11 @@ public class PlayTests
     [Fact]
     public void EnemySpawnsWandersChasesAndGivesUp()
     {
-        var player = Play.Level();
-        var hunter = Play.Find<EntityHunterEnemyController>();
+        var player = World.Level();
+        var hunter = World.Find<EntityHunterEnemyController>();
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Spawning));
         Assert.True(hunter.IsIntangible() && hunter.SpawningStateGameObject.active);
-        Assert.True(Play.Until(() => !Play.Is(hunter, EnemyController.BrainStates.Spawning), 60));
+        Assert.True(World.Until(() => !Play.Is(hunter, EnemyController.BrainStates.Spawning), 60));
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Idle));
         EngineHost.Step();
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Wandering));
@@ -292,15 +245,15 @@ public class PlayTests
     [Fact]
     public void PlayerDiesAndRespawnsIntangible()
     {
-        var player = Play.Level();
-        var hunter = Play.Find<EntityHunterEnemyController>();
+        var player = World.Level();
+        var hunter = World.Find<EntityHunterEnemyController>();
         EngineHost.RunSeconds(3.1f);
         Assert.False(player.IsIntangible());
         hunter.transform.position = player.transform.position;
         EngineHost.Frames(2);
         Assert.True(player.IsDead());
         Assert.True(player.DyingStateGameObject.active);
-        Assert.Contains("[sound] Death", Play.Log.ToString());
+        Assert.Contains("[sound] Death", World.Log.ToString());
         EngineHost.RunSeconds(1.1f);
         Assert.Null(Play.Player);
         EngineHost.RunSeconds(1.8f);
@@ -316,10 +269,10 @@ public class PlayTests
     [Fact]
     public void TeleporterSendsThePlayerToItsLinkedOne()
     {
-        var player = Play.Level();
+        var player = World.Level();
         Play.Put(player, 2f, 5f);
         player.SetDesiredDirection(Dir.Left);
-        Assert.True(Play.Until(() => player.transform.position.x > 6f, 30));
+        Assert.True(World.Until(() => player.transform.position.x > 6f, 30));
         Play.AssertAt(12f, 5f, player);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
@@ -330,31 +283,31 @@ public class PlayTests
     [Fact]
     public void CollectingTheTargetWins()
     {
-        var player = Play.Level();
-        var objective = Play.Find<InGameHudController>().ObjectiveController;
+        var player = World.Level();
+        var objective = World.Find<InGameHudController>().ObjectiveController;
         Assert.Equal(3, objective.TargetNumberOfItems);
-        foreach (var kikko in Play.All<KikkoController>().ToList())
+        foreach (var kikko in World.All<KikkoController>().ToList())
         {
             Assert.Equal(player.Inventory.NumberOfItemsWithTag(LevelScenes.ItemTag), objective.NumberOfItemsCollected);
             kikko.SetCollectedByPlayer(player);
             EngineHost.RunSeconds(0.6f);
         }
-        Assert.Equal(3, Play.All<EnumeratedComponentController>().Count(c => c.name.StartsWith("ObjectiveIcon") && Play.VisibleIndex(c) == 1));
+        Assert.Equal(3, World.All<EnumeratedComponentController>().Count(c => c.name.StartsWith("ObjectiveIcon") && Play.VisibleIndex(c) == 1));
         Assert.True(Play.Is(player, PlayerController.BrainStates.Winning));
         Assert.True(player.VictoryStateGameObject.active);
         Assert.Equal(0f, player.Lifetimer.TimeScale);
         Assert.DoesNotContain("VictoryScreen", EngineHost.LoadedScenes);
         EngineHost.RunSeconds(1.5f);
         Assert.Contains("VictoryScreen", EngineHost.LoadedScenes);
-        Assert.Contains("[sound] LevelCompleted", Play.Log.ToString());
+        Assert.Contains("[sound] LevelCompleted", World.Log.ToString());
     }
 
     // Job 17: the lifetime running out loses: the gauge follows the lifetime, the defeat animation, then the failure screen.
     [Fact]
     public void LifetimeRunningOutLoses()
     {
-        var player = Play.Level();
-        var needle = Play.Find<InGameHudController>().LifetimeController.TimerGaugeTransform;
+        var player = World.Level();
+        var needle = World.Find<InGameHudController>().LifetimeController.TimerGaugeTransform;
         player.Lifetimer.Time = 30f;
         EngineHost.Step();
         Assert.Equal(-1f, (needle.localRotation * Vector3.up).x, 2);
@@ -365,7 +318,7 @@ public class PlayTests
         Assert.Equal(-1f, (needle.localRotation * Vector3.up).y, 2);
         EngineHost.RunSeconds(1.6f);
         Assert.Contains("FailureScreen", EngineHost.LoadedScenes);
-        Assert.Contains("[sound] GameOver", Play.Log.ToString());
+        Assert.Contains("[sound] GameOver", World.Log.ToString());
     }
 
     // Job 18: pause and resume by the button, Escape and application pause: time stops, the pause menu shows,
@@ -376,12 +329,12 @@ public class PlayTests
     [InlineData("pause", "resume")]
     public void PauseAndResume(string pause, string resume)
     {
-        var player = Play.Level();
-        var gameplay = Play.Find<GameplayController>();
-        var hud = Play.Find<InGameHudController>();
+        var player = World.Level();
+        var gameplay = World.Find<GameplayController>();
+        var hud = World.Find<InGameHudController>();
         player.SetDesiredDirection(Dir.Left);
-        var saves = Saves();
-        Play.Run(pause, "frames 5");
+        var saves = World.Count("[prefs] saved");
+        World.Run(pause, "frames 5");
         Assert.True(gameplay.Paused);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(hud.PauseMenuComponent.Hidden);
@@ -390,9 +343,9 @@ public class PlayTests
         var x = player.transform.position.x;
         EngineHost.Frames(10);
         Assert.Equal(x, player.transform.position.x);
-        Assert.Equal(pause == "pause", Saves() > saves);
+        Assert.Equal(pause == "pause", World.Count("[prefs] saved") > saves);
 
-        Play.Run(resume, "frames 5");
+        World.Run(resume, "frames 5");
         Assert.False(gameplay.Paused);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(hud.PauseMenuComponent.Hidden);
@@ -400,19 +353,17 @@ public class PlayTests
         Assert.True(player.transform.position.x < x);
     }
 
-    static int Saves() { return Play.Log.ToString().Split('\n').Count(s => s.StartsWith("[prefs] saved")); }
-
     // Job 18: home asks for confirmation, then returns to the title screen.
     [Fact]
     public void HomeAsksForConfirmationThenReturnsToTheTitle()
     {
-        Play.Level();
-        var hud = Play.Find<InGameHudController>();
-        Play.Run("key Escape", "click 240 210");
+        World.Level();
+        var hud = World.Find<InGameHudController>();
+        World.Run("key Escape", "click 240 210");
         Assert.True(EngineHost.GetField<UIComponent>(hud, "homeButtonComponent").Hidden);
         Assert.False(EngineHost.GetField<UIComponent>(hud, "homeButtonConfirmationComponent").Hidden);
         Assert.Contains("Level1", EngineHost.LoadedScenes);
-        Play.Run("click 240 210", "frames 30");
+        World.Run("click 240 210", "frames 30");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Titlescreen", AppController.SharedAppController.StartingMenuName);
         Assert.Contains("Titlescreen", EngineHost.LoadedScenes);
@@ -423,28 +374,25 @@ public class PlayTests
     [Fact]
     public void PauseMenuCyclesOptionsAndOpensTheStudioPage()
     {
-        Play.Level();
+        World.Level();
         var preferences = UserPreferencesContext.CurrentContext;
-        var control = EngineHost.GetField<EnumeratedComponentController>(Play.Find<InGameHudController>(), "controlSettingController");
-        Play.Run("key Escape", "click 300 160", "click 410 160");
+        var control = EngineHost.GetField<EnumeratedComponentController>(World.Find<InGameHudController>(), "controlSettingController");
+        World.Run("key Escape", "click 300 160", "click 410 160");
         Assert.Equal(Control.VirtualDpad, preferences.ControlSetting);
         Assert.Equal(1, Play.VisibleIndex(control));
         Assert.Equal(LevelConfiguration.DifficultySetting.Normal, preferences.LevelDifficultySetting);
-        Play.Run("click 300 160", "click 300 160");
+        World.Run("click 300 160", "click 300 160");
         Assert.Equal(Control.Touch, preferences.ControlSetting);
         Assert.Equal(0, Play.VisibleIndex(control));
-        Play.Run("click 240 40");
-        Assert.Contains("[url] http://www.game-studio.example/", Play.Log.ToString());
+        World.Run("click 240 40");
+        Assert.Contains("[url] http://www.game-studio.example/", World.Log.ToString());
     }
 
     static VictoryScreenController Win(out PlayerController player)
     {
-        player = Play.Level();
-        foreach (var kikko in Play.All<KikkoController>().ToList())
-            kikko.SetCollectedByPlayer(player);
-        Assert.True(Play.Until(() => Play.Find<VictoryScreenController>() != null, 150));
-        EngineHost.Step();
-        return Play.Find<VictoryScreenController>();
+        World.Level();
+        player = RecordsWorld.PlayToVictory();
+        return World.Find<VictoryScreenController>();
     }
 
     // Job 19: the victory screen fills the score lines per category and reveals them one by one in real time
@@ -470,7 +418,7 @@ public class PlayTests
         Assert.Equal(player.Score.PointsTotal, lines[3].PointValue);
         Assert.Equal(lines[0].PointValue + lines[1].PointValue + lines[2].PointValue, lines[3].PointValue);
         Assert.Equal(player.Score.PointsTotal, screen.LevelTotalScore);
-        Assert.Equal(4, Play.Log.ToString().Split('\n').Count(s => s.Trim() == "[sound] EvaluationLine"));
+        Assert.Equal(4, World.Count("[sound] EvaluationLine"));
     }
 
     // Job 19: Home, Replay and Next level load their scenes.
@@ -482,9 +430,9 @@ public class PlayTests
     {
         PlayerController player;
         Win(out player);
-        var logged = Play.Log.ToString().Length;
-        Play.Run(click, "frames 3");
-        Assert.Contains("[scene] load " + scene, Play.Log.ToString().Substring(logged));
+        var logged = World.Log.ToString().Length;
+        World.Run(click, "frames 3");
+        Assert.Contains("[scene] load " + scene, World.Log.ToString().Substring(logged));
         Assert.Equal(scene, EngineHost.LoadedScenes[0]);
         Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain("VictoryScreen", EngineHost.LoadedScenes);
@@ -496,18 +444,9 @@ public class PlayTests
     {
         PlayerController player;
         var screen = Win(out player);
-        Play.Forget(typeof(FacebookAndroid), "account");
-        Play.Forget(typeof(FacebookManager), "loginSucceededEvent", "loginFailedEvent");
         Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", "42,Test Player,tester");
-        try
-        {
-            Play.Run("click 400 40", "frames 5");
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", null);
-        }
-        var log = Play.Log.ToString();
+        World.Run("click 400 40", "frames 5");
+        var log = World.Log.ToString();
         Assert.Contains("Facebook login with permissions", log);
         Assert.Contains("Successfully logged in to Facebook", log);
         var post = log.Split('\n').Single(s => s.StartsWith("Facebook dialog stream.publish"));

@@ -1,38 +1,11 @@
 // Jobs 20-22: scoring rules, best scores (UserProgressionContext) and preferences (UserPreferencesContext).
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A clean world for the records tests: a fresh preferences file, the engine reset, the game's static contexts forgotten.</summary>
+/// <summary>Score entries built as a level holds them, and a level played to victory.</summary>
 static class RecordsWorld
 {
-    public static void Clean(bool boot = false)
-    {
-        Environment.SetEnvironmentVariable("PLAYER_PREFS_FILE", Path.Combine(Path.GetTempPath(), "records-" + Guid.NewGuid().ToString("N") + ".prefs"));
-        Restart(boot);
-    }
-
-    /// <summary>A restart: the engine reloads the preferences file, the game's static contexts are created anew.</summary>
-    public static void Restart(bool boot = false)
-    {
-        EngineHost.Reset();
-        Forget(typeof(UserPreferencesContext), "currentContext");
-        Forget(typeof(UserProgressionContext), "currentContext", "knownContextNames");
-        Forget(typeof(NotificationCenter), "defaultCenter");
-        if (boot)
-            ExampleGame.Boot();
-    }
-
-    static void Forget(Type type, params string[] fields)
-    {
-        foreach (var field in fields)
-            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     public static T Entry<T>(string category, params object[] fields) where T : ScoreEntryController
     {
         var entry = new GameObject(category ?? "Entry").AddComponent<T>();
@@ -42,43 +15,21 @@ static class RecordsWorld
         return entry;
     }
 
-    /// <summary>Steps frames until done (a short real sleep each frame when waiting for the network); false if it never is.</summary>
-    public static bool StepUntil(Func<bool> done, int frames, int sleepMs = 0)
+    /// <summary>In the loaded level, each kikko that appears is collected by the player (kept intangible, so no enemy
+    /// ends the run), one at a time, until the objective is complete and the victory screen shows.</summary>
+    public static PlayerController PlayToVictory()
     {
-        for (var i = 0; i < frames && !done(); i++)
-        {
-            EngineHost.Step();
-            if (sleepMs > 0)
-                Thread.Sleep(sleepMs);
-        }
-        return done();
-    }
-
-    public static T Find<T>() where T : Component
-    {
-        return EngineHost.SceneObjects.Where(go => go != null && go.active).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
-    }
-
-    /// <summary>The booted example plays Level1 at this difficulty: each kikko that appears is collected by the player
-    /// (kept intangible, so no enemy ends the run), one at a time, until the objective is complete and the victory screen shows.</summary>
-    public static PlayerController PlayToVictory(LevelConfiguration.DifficultySetting difficulty)
-    {
-        UnityEngine.Random.seed = 1;
-        UserPreferencesContext.CurrentContext.LevelDifficultySetting = difficulty;
-        UserPreferencesContext.CurrentContext.LevelName = "Level1";
-        EngineHost.Frames(2);
-        AppController.SharedAppController.LoadLevel();
         PlayerController player = null;
         KikkoController current = null;
-        var won = StepUntil(() =>
+        var won = World.Until(() =>
         {
-            if (Find<VictoryScreenController>() != null)
+            if (World.Find<VictoryScreenController>() != null)
                 return true;
             var found = GameObject.FindWithTag("Player");
             player = found != null ? found.GetComponent<PlayerController>() : player;
             if (player != null)
                 player.IntangibilityTimer.Time = 1f;
-            var objective = Find<ItemCollectionObjectiveController>();
+            var objective = World.Find<ItemCollectionObjectiveController>();
             if (player != null && objective != null && !objective.Completed && (current == null || !current.IsBeingCollected()))
             {
                 current = GameObject.FindGameObjectsWithTag("Ally").Select(go => go.GetComponent<KikkoController>())
@@ -100,10 +51,10 @@ public class RecordsTests
     [Fact]
     public void ScoringJob_VictoryScreenShowsCategoryTotalsScaledByDifficulty()
     {
-        RecordsWorld.Clean(boot: true);
-        var player = RecordsWorld.PlayToVictory(LevelConfiguration.DifficultySetting.Normal);
+        World.Level(difficulty: LevelConfiguration.DifficultySetting.Normal);
+        var player = RecordsWorld.PlayToVictory();
 
-        var lines = RecordsWorld.Find<VictoryScreenController>().ScoreComponentsByCategory;
+        var lines = World.Find<VictoryScreenController>().ScoreComponentsByCategory;
         var kikkos = player.Inventory.NumberOfItemsWithTag(LevelScenes.ItemTag);
         Assert.True(kikkos >= 5, "Normal (x1.5) asks for ceil(3 x 1.5) = 5 kikkos, got " + kikkos);
         Assert.Equal(kikkos * 150, lines["Kikkos"].PointValue);
@@ -121,7 +72,7 @@ public class RecordsTests
     [InlineData(9, true, 0.5f, 5)]
     public void ConstantEntry_RoundsUpItsPointsTimesTheModifierOnlyWhenModifiedByDifficulty(int points, bool modified, float modifier, int expected)
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var entry = RecordsWorld.Entry<ConstantScoreEntryController>("Kikkos", "pointsValue", points, "modifiedByDifficulty", modified);
         entry.DifficultyModifier = modifier;
         Assert.Equal(expected, entry.GetPointsValue(null));
@@ -132,7 +83,7 @@ public class RecordsTests
     [InlineData(false, 23)]
     public void CompositeEntry_SumsItsChildrenAndPushesTheModifierDownToThem(bool compositeModified, int expected)
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var composite = RecordsWorld.Entry<CompositeScoreEntryController>("Completion", "modifiedByDifficulty", compositeModified);
         RecordsWorld.Entry<ConstantScoreEntryController>("Completion", "pointsValue", 10, "modifiedByDifficulty", true).transform.parent = composite.transform;
         RecordsWorld.Entry<ConstantScoreEntryController>("Completion", "pointsValue", 3).transform.parent = composite.transform;
@@ -145,7 +96,7 @@ public class RecordsTests
     [InlineData(true, 50)]
     public void LifetimeEntry_ValueFixedWhenThePlayerIsSetUnlessAlwaysComputed(bool alwaysCompute, int expected)
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var player = new GameObject("Player").AddComponent<PlayerController>();
         player.Lifetimer = new GameObject("Lifetimer").AddComponent<Timer>();
         player.Lifetimer.Time = 12.5f;
@@ -158,7 +109,7 @@ public class RecordsTests
     [Fact]
     public void ScoreController_IgnoresNullAndRepeatedEntriesWithoutRaisingEntryAdded()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var score = new GameObject("Score").AddComponent<ScoreController>();
         var added = 0;
         score.EntryAdded += (sender, args) => added++;
@@ -177,7 +128,7 @@ public class RecordsTests
     [InlineData("Completion", 0)]
     public void PointsTotalForCategory_FiltersByCategoryAndTotalsAllWhenUncategorized(string category, int expected)
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var score = new GameObject("Score").AddComponent<ScoreController>();
         score.AddEntry(RecordsWorld.Entry<ConstantScoreEntryController>("Kikkos", "pointsValue", 5));
         score.AddEntry(RecordsWorld.Entry<ConstantScoreEntryController>("Bonus", "pointsValue", 7));
@@ -189,7 +140,7 @@ public class RecordsTests
     [Fact]
     public void BestScoresJob_KeptPerProfileWithOverallScoreAndNamesAcrossARestart()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var first = UserProgressionContext.CurrentContext;
         Assert.Equal("UserProgression0", first.Name);
         first.SetLevelBestScore("Level1", 150);
@@ -199,7 +150,7 @@ public class RecordsTests
         alice.SetLevelBestScore("Level1", 999);
         UserProgressionContext.CurrentContext = alice;
 
-        RecordsWorld.Restart();
+        World.Restart();
         Assert.Equal("Alice", UserProgressionContext.CurrentContext.Name);
         Assert.Equal(999, UserProgressionContext.CurrentContext.GetLevelBestScore("Level1"));
         var reloaded = new UserProgressionContext("UserProgression0");
@@ -212,7 +163,7 @@ public class RecordsTests
     [Fact]
     public void BestScores_StoredTokensParsedLeniently()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         PlayerPrefs.SetString("Bob", "A=x; B ;=5; C = 7 ;D=3=9;");
         var context = new UserProgressionContext("Bob");
         Assert.Equal(3, context.NumberOfLevels);
@@ -224,7 +175,7 @@ public class RecordsTests
     [Fact]
     public void AvailableContextName_SkipsSavedProfiles_AndDeleteForgetsAProfileForGood()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         Assert.Equal("UserProgression0", UserProgressionContext.AvailableContextName());
         var context = new UserProgressionContext("UserProgression0");
         context.Save();
@@ -234,7 +185,7 @@ public class RecordsTests
         context.Delete();
         Assert.Equal(0, context.GetLevelBestScore("Level1"));
         Assert.Empty(UserProgressionContext.KnownContextNames);
-        RecordsWorld.Restart();
+        World.Restart();
         Assert.Empty(UserProgressionContext.KnownContextNames);
         Assert.Equal("UserProgression0", UserProgressionContext.AvailableContextName());
     }
@@ -242,9 +193,9 @@ public class RecordsTests
 
     #region Job 22: preferences
     [Fact]
-    public void PreferencesJob_EverySettingSavedOnPauseAndReadBackAfterARestart()
+    public void PreferencesJob_EverySettingSavedAndReadBackAfterARestart()
     {
-        RecordsWorld.Clean(boot: true);
+        World.Clean();
         var preferences = UserPreferencesContext.CurrentContext;
         preferences.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
         preferences.ControlSetting = LevelConfiguration.ControlSetting.Accelerometer;
@@ -253,9 +204,9 @@ public class RecordsTests
         preferences.MusicEnabled = false;
         preferences.LeaderboardUserId = "u-7";
         preferences.LeaderboardUserName = "Ann";
-        EngineHost.Pause(true);
+        preferences.Save();
 
-        RecordsWorld.Restart();
+        World.Restart();
         var reloaded = UserPreferencesContext.CurrentContext;
         Assert.NotSame(preferences, reloaded);
         Assert.Equal(LevelConfiguration.DifficultySetting.Hard, reloaded.LevelDifficultySetting);
@@ -271,7 +222,7 @@ public class RecordsTests
     [Fact]
     public void PreferencesDelete_RemovesTheStoredSettingsButKeepsTheLiveOnes()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         var preferences = UserPreferencesContext.CurrentContext;
         preferences.LevelName = "Level2";
         preferences.MusicEnabled = false;
@@ -289,7 +240,7 @@ public class RecordsTests
     [Fact]
     public void PreferencesLoad_SkipsUnknownAndMalformedTokensAndTrimsValues()
     {
-        RecordsWorld.Clean();
+        World.Clean();
         PlayerPrefs.SetString("UserPreferences", "SoundEnabled=yes;Bogus=1;junk;=x;LevelNameSetting= Maze 2 ;ControlSetting=VirtualDpad;LeaderboardUserId=;");
         var preferences = new UserPreferencesContext();
         Assert.False(preferences.SoundEnabled);

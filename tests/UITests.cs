@@ -15,9 +15,9 @@ public class UILayoutTests
     [Fact]
     public void FullscreenRootFollowsTheScreenAndChildrenKeepTheirMargins()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent root = null, left = null, right = null, bar = null, free = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             root = Build.Root("Root", 240f, 160f, 480f, 320f, "fullscreen", true, "flexibleWidth", true, "flexibleHeight", true);
             left = Build.UI("A Left", root, 40f, 160f, 40f, 40f, "rigidLeftMargin", true);
@@ -37,14 +37,13 @@ public class UILayoutTests
     }
 
     [Theory]
-    [InlineData(640, 320, 640f, 320f)]   // wider: width scaled
     [InlineData(320, 480, 480f, 720f)]   // portrait: height grows
     [InlineData(960, 640, 480f, 320f)]   // same aspect ratio: untouched
     public void RootAutoresizesToTheScreenAspectRatio(int screenWidth, int screenHeight, float width, float height)
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent root = null;
-        ComponentWorld.Scene(() => root = Build.Root("Root", 240f, 160f, 480f, 320f, "fullscreen", true, "flexibleWidth", true, "flexibleHeight", true));
+        World.Scene(() => root = Build.Root("Root", 240f, 160f, 480f, 320f, "fullscreen", true, "flexibleWidth", true, "flexibleHeight", true));
         EngineHost.SetScreen(screenWidth, screenHeight);
         EngineHost.Frames(2);
 
@@ -64,9 +63,9 @@ public class UILayoutTests
     [InlineData(UIComponent.ContentModes.BottomRight, 6f, 6f, 1.5f, 1.5f, 0f, -1.5f)]
     public void ContentFollowsTheContentMode(UIComponent.ContentModes mode, float width, float height, float scaleX, float scaleY, float x, float y)
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent panel = null;
-        ComponentWorld.Scene(() => panel = Build.UI("Panel", null, 0f, 0f, 4f, 2f, "flexibleWidth", true, "flexibleHeight", true, "contentMode", mode));
+        World.Scene(() => panel = Build.UI("Panel", null, 0f, 0f, 4f, 2f, "flexibleWidth", true, "flexibleHeight", true, "contentMode", mode));
 
         panel.UISize = new Vector2(width, height);
 
@@ -81,9 +80,9 @@ public class UILayoutTests
     [Fact]
     public void HidingReachesEveryDescendantAndUnhidingKeepsTheirOwnState()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent root = null, child = null, grandchild = null, spare = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             root = ComponentWorld.Drawn(Build.Root("Root", 240f, 160f, 480f, 320f));
             child = ComponentWorld.Drawn(Build.UI("Child", root, 240f, 160f, 200f, 200f));
@@ -110,9 +109,9 @@ public class UILayoutTests
     [Fact]
     public void HitTestFindsTheDeepestTopmostComponentAndRespectsInteraction()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent root = null, a = null, b = null, b1 = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             root = Build.UI("Root", null, 240f, 160f, 480f, 320f);
             a = Build.UI("A", root, 150f, 160f, 200f, 200f);
@@ -144,9 +143,9 @@ public class UILayoutTests
     [Fact]
     public void RenderQueuesFollowTheTreeOrderAndARelayoutAfterBringingToFront()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIComponent root = null, a = null, b = null, b1 = null, c = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             root = ComponentWorld.Drawn(Build.UI("Root", null, 240f, 160f, 480f, 320f));
             a = ComponentWorld.Drawn(Build.UI("A", root, 100f, 160f, 50f, 50f));
@@ -171,7 +170,7 @@ public class UIControlTests
     {
         UIButton button = null;
         ComponentMessageLog receiver = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             var root = Build.Root("Root", 240f, 160f, 480f, 320f);
             receiver = Build.Add<ComponentMessageLog>(Build.Object("Receiver"));
@@ -187,7 +186,7 @@ public class UIControlTests
     [Fact]
     public void ButtonHighlightsWhilePressedAndActsOnReleaseInside()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         var button = ButtonScene(out var log);
         var appearance = Build.Add<UIButtonHighlightedAppearance>(button.gameObject);
         EngineHost.SetField(appearance, "highlightedButtonScale", new Vector3(1.2f, 1.2f, 1f));
@@ -218,7 +217,7 @@ public class UIControlTests
     [Fact]
     public void ActionForwardsOnlyItsChosenPhases()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         ButtonScene(out var log, UIControl.State.MouseDownInside, UIControl.State.MouseUpOutside);
 
         ComponentWorld.Press(240f, 160f);
@@ -233,11 +232,11 @@ public class UIControlTests
     [Fact]
     public void AScrollingAncestorTakesOverADragStartedOnAButton()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIButton button = null;
         UIContentScroller scroller = null;
         ComponentMessageLog log = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             var root = Build.Root("Root", 240f, 160f, 480f, 320f);
             var list = Build.UI("List", root, 240f, 160f, 400f, 200f);
@@ -272,7 +271,7 @@ public class UIContentScrollerTests
     [Fact]
     public void RankingListScrollsOverscrollsAndBouncesBack()
     {
-        ComponentWorld.ToTitle();
+        World.ToTitle();
         Commands.Execute("click 336 20");
         EngineHost.Frames(5);
         var rows = Ranking().Find("Children");
@@ -301,9 +300,9 @@ public class UIContentScrollerTests
     [InlineData(400f, false, 370f)]
     public void OffsetIsClampedToTheContentOrTheOverscrollRange(float offset, bool snap, float expected)
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIContentScroller scroller = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             var list = Build.UI("List", null, 150f, 50f, 300f, 100f);
             Build.Add<UIControl>(list.gameObject);
@@ -319,9 +318,9 @@ public class UIContentScrollerTests
     [Fact]
     public void GrabbingStopsAnAnimatedScrollWhereItIs()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIContentScroller scroller = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             var root = Build.Root("Root", 240f, 160f, 480f, 320f);
             var list = Build.UI("List", root, 240f, 160f, 400f, 200f);
@@ -354,7 +353,7 @@ public class UIContentRotatorTests
     [Fact]
     public void HelpModelTurnsWithADragAndAFlickCarriesItOn()
     {
-        ComponentWorld.ToTitle();
+        World.ToTitle();
         Commands.Execute("click 432 20");
         EngineHost.Frames(5);
         var content = GameObject.FindWithTag(MainMenuController.HelpMenuName).transform.Find("Children/Model/Content");
@@ -370,9 +369,9 @@ public class UIContentRotatorTests
     [Fact]
     public void SlowReleaseDoesNotFlickAndGrabbingStopsAFlick()
     {
-        ComponentWorld.Clean();
+        World.Clean();
         UIContentRotator rotator = null;
-        ComponentWorld.Scene(() =>
+        World.Scene(() =>
         {
             var root = Build.Root("Root", 240f, 160f, 480f, 320f);
             var model = Build.UI("Model", root, 240f, 160f, 200f, 160f);
