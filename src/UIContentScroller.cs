@@ -180,7 +180,7 @@ public class UIContentScroller : UIResponder
         }
         else
         {
-            return Mathf.Clamp(value, -ScrollingComponent.BoxCollider.size.y * 0.5f, Mathf.Max(contentSize.y + contentInset.y * 2.0f, 0.0f) - ScrollingComponent.BoxCollider.size.y * 0.5f);
+            return Mathf.Clamp(value, -ScrollingComponent.BoxCollider.size.y * 0.5f, Mathf.Max(contentSize.y + contentInset.y * 2.0f - ScrollingComponent.BoxCollider.size.y * 0.5f, 0.0f));
         }
     }
     

@@ -309,9 +309,10 @@ public class UIContentScrollerTests
             scroller = Build.Add<UIContentScroller>(list.gameObject, "contentSize", new Vector2(500f, 0f), "contentInset", new Vector2(10f, 0f));
         });
 
-        scroller.SetContentOffsetAnimated(new Vector2(offset, 0f), false, snap, true);
+        scroller.SetContentOffsetAnimated(new Vector2(offset, 0f), false, snap, snap);
 
         Assert.Equal(expected, scroller.ContentOffset.x, 3);
+        Assert.Equal(0f, scroller.ContentOffset.y, 3);     // no vertical content: the vertical offset stays put
         Assert.Equal(10f - expected, scroller.ScrollingComponent.ChildComponentsTransform.localPosition.x, 3);
     }
 
