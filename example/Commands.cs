@@ -69,33 +69,28 @@ public static class Commands
 
     static void Swipe(Vector2 from, Vector2 to)
     {
-        var previous = from;
-        EngineHost.SetTouches(TouchAt(from, Vector2.zero, TouchPhase.Began));
+        EngineHost.SetTouches(TouchAt(from, TouchPhase.Began));
         EngineHost.Step();
         for (var i = 1; i <= MoveFrames; i++)
         {
-            var position = Vector2.Lerp(from, to, (float)i / MoveFrames);
-            EngineHost.SetTouches(TouchAt(position, position - previous, TouchPhase.Moved));
+            EngineHost.SetTouches(TouchAt(Vector2.Lerp(from, to, (float)i / MoveFrames), TouchPhase.Moved));
             EngineHost.Step();
-            previous = position;
         }
-        EngineHost.SetTouches(TouchAt(to, Vector2.zero, TouchPhase.Ended));
+        EngineHost.SetTouches(TouchAt(to, TouchPhase.Ended));
         EngineHost.Step();
     }
 
-    static Touch TouchAt(Vector2 position, Vector2 delta, TouchPhase phase)
+    static Touch TouchAt(Vector2 position, TouchPhase phase)
     {
         var touch = new Touch();
         touch.fingerId = 0;
         touch.position = position;
-        touch.deltaPosition = delta;
-        touch.deltaTime = EngineHost.FixedStep;
         touch.phase = phase;
-        touch.tapCount = 1;
         return touch;
     }
 
-    /// <summary>Every active scene object: path, position, text, playing clips, and for UI components their rect and hiding.</summary>
+    /// <summary>Every active scene object: path, position, text, playing clips, and for UI components their rect and hiding
+    /// (a panel's "Children"/"Content" helper only when it shows more than its position).</summary>
     public static void Dump()
     {
         var log = EngineHost.Log;
@@ -107,6 +102,7 @@ public static class Commands
                 continue;
             }
             var line = new StringBuilder(Path(gameObject.transform)).Append(' ').Append(Format(gameObject.transform.position));
+            var plainLength = line.Length;
             if (gameObject.tag != null && gameObject.tag != "Untagged")
             {
                 line.Append(" tag=").Append(gameObject.tag);
@@ -140,7 +136,12 @@ public static class Commands
             {
                 line.Append(" rot=").Append(Format(gameObject.transform.localEulerAngles));
             }
-            log.WriteLine(line.ToString());
+            var panel = gameObject.transform.parent == null ? null : gameObject.transform.parent.GetComponent<UIComponent>();
+            var helper = panel != null && (gameObject.transform == panel.ChildComponentsTransform || gameObject.transform == panel.ContentTransform);
+            if (!helper || line.Length > plainLength)
+            {
+                log.WriteLine(line.ToString());
+            }
         }
         log.WriteLine("--");
     }

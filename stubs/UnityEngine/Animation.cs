@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
     public sealed class AnimationEvent
     {
@@ -19,39 +19,18 @@ namespace UnityEngine
         internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationClip() { }
-        public AnimationClip(string name, float length) { this.name = name; this.length = length; }
         public void AddEvent(AnimationEvent evt) { eventList.Add(evt); eventList.Sort((a, b) => a.time.CompareTo(b.time)); }
-        public AnimationEvent[] events
-        {
-            get { return eventList.ToArray(); }
-            set { eventList.Clear(); foreach (var e in value) AddEvent(e); }
-        }
     }
 
     public sealed class AnimationState
     {
-        internal Animation owner;
-        internal WrapMode stateWrapMode;
+        internal bool loop;
         public AnimationClip clip { get; internal set; }
         public string name { get; set; }
         public bool enabled { get; set; }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
         public float length { get { return clip.length; } }
-        public WrapMode wrapMode { get { return stateWrapMode; } set { stateWrapMode = value; } }
-        public float normalizedTime
-        {
-            get { return length > 0 ? time / length : 0f; }
-            set { time = value * length; }
-        }
-        internal WrapMode EffectiveWrap
-        {
-            get {
-                if (stateWrapMode != WrapMode.Default) return stateWrapMode;
-                return owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once;
-            }
-        }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
@@ -59,7 +38,6 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name]
         {
@@ -70,16 +48,14 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            RemoveClip(newName);
-            states.Add(new AnimationState { owner = this, clip = clip, name = newName, stateWrapMode = clip.wrapMode });
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { clip = clip, name = newName, loop = clip.wrapMode == WrapMode.Loop });
             if (this.clip == null) this.clip = clip;
         }
-        public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
 
         public bool isPlaying { get { foreach (var s in states) if (s.enabled) return true; return false; } }
         public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 
-        /// <summary>Plays the default clip.</summary>
         public bool Play() { return clip != null && Play(StateFor(clip).name); }
         /// <summary>Stops the other clips; a clip already playing keeps its time (Rewind restarts it).</summary>
         public bool Play(string animation)
@@ -92,13 +68,11 @@ namespace UnityEngine
         }
 
         public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
         public void Stop() { foreach (var s in states) StopState(s); }
         public void Stop(string name) { var s = this[name]; if (s != null) StopState(s); }
         static void StopState(AnimationState s) { s.enabled = false; s.time = 0f; }
 
-        public void Rewind() { foreach (var s in states) s.time = 0f; }
         public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
 
         AnimationState StateFor(AnimationClip c)
@@ -115,8 +89,7 @@ namespace UnityEngine
                 if (!s.enabled || destroyed) continue;
                 float len = s.clip.length, from = s.time, to = from + dt * s.speed;
                 if (float.IsNaN(to) || float.IsInfinity(to)) to = len;
-                WrapMode wrap = s.EffectiveWrap;
-                if (wrap == WrapMode.Loop) {
+                if (s.loop) {
                     if (len <= 0f) continue;
                     FireEvents(s, from, Mathf.Min(to, len), from == 0f);
                     while (to >= len && s.enabled) {
@@ -124,9 +97,6 @@ namespace UnityEngine
                         FireEvents(s, 0f, Mathf.Min(to, len), true);
                     }
                     if (s.enabled) s.time = to;
-                } else if (wrap == WrapMode.ClampForever || wrap == WrapMode.PingPong) {
-                    FireEvents(s, from, Mathf.Min(to, len), from == 0f);
-                    if (s.enabled) s.time = Mathf.Min(to, len);
                 } else {
                     FireEvents(s, from, Mathf.Min(to, len), from == 0f);
                     if (!s.enabled) continue;
@@ -148,8 +118,8 @@ namespace UnityEngine
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             var a = (Animation)clone;
-            a.isEnabled = isEnabled; a.playAutomatically = playAutomatically; a.wrapMode = wrapMode; a.clip = clip;
-            foreach (var s in states) a.states.Add(new AnimationState { owner = a, clip = s.clip, name = s.name, stateWrapMode = s.stateWrapMode, speed = s.speed });
+            a.playAutomatically = playAutomatically; a.clip = clip;
+            foreach (var s in states) a.states.Add(new AnimationState { clip = s.clip, name = s.name, loop = s.loop, speed = s.speed });
         }
     }
 }

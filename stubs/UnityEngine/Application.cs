@@ -23,13 +23,21 @@ namespace UnityEngine
     public static class Application
     {
         internal static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        internal static SystemLanguage language = SystemLanguage.English;
+        internal static SystemLanguage language = MachineLanguage();
         internal static bool quitRequested;
 
         public static bool isPlaying { get { return true; } }
         public static bool isLoadingLevel { get { return Engine.IsLoadingLevel; } }
         public static NetworkReachability internetReachability { get { return reachability; } }
         public static SystemLanguage systemLanguage { get { return language; } }
+
+        /// <summary>The language of this machine's user interface culture (Unknown when it has no such name).</summary>
+        internal static SystemLanguage MachineLanguage()
+        {
+            var culture = CultureInfo.CurrentUICulture;
+            while (!culture.IsNeutralCulture && !culture.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
+            return Enum.TryParse(culture.EnglishName, out SystemLanguage l) ? l : SystemLanguage.Unknown;
+        }
 
         /// <summary>At the end of the frame: destroys all but DontDestroyOnLoad objects and builds the scene.</summary>
         public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
@@ -62,11 +70,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogWarning(object message, Object context) { Log(message); }
         public static void LogError(object message) { Log(message); }
-        public static void LogError(object message, Object context) { Log(message); }
     }
 
     /// <summary>key=value file named by PLAYER_PREFS_FILE (default PlayerPrefs.prefs in the working directory).</summary>
@@ -110,22 +114,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static string GetString(string key) { return Values.TryGetValue(key, out var v) ? v : ""; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue)
+        public static int GetInt(string key)
         {
-            return Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : defaultValue;
+            return Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int r) ? r : 0;
         }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 
         public static void Save()
         {
@@ -141,10 +136,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
-        public string text { get; set; }
-        public override string ToString() { return text; }
+        public string text { get; }
     }
 
     public static class Resources
@@ -152,11 +145,9 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
 
         /// <summary>A registered asset, else a TextAsset from Resources/&lt;path&gt;.txt beside the running assembly, else null.</summary>
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static Object Load(string path, Type systemTypeInstance)
+        public static Object Load(string path)
         {
-            if (registered.TryGetValue(path, out var asset) && asset) return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+            if (registered.TryGetValue(path, out var asset) && asset) return asset;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
             if (!File.Exists(file)) return null;
             return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
@@ -167,7 +158,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
     }
 
     /// <summary>Real HTTP through HttpClient, in the background; the http_proxy setting is honoured.</summary>
@@ -180,7 +170,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             task = Task.Run(async () => {
                 try {
                     using (var client = CreateClient()) {
@@ -206,7 +195,6 @@ namespace UnityEngine
             return new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) };
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return done; } }
         public string error { get { return done ? err : null; } }
         public string text { get { return done ? body ?? "" : ""; } }

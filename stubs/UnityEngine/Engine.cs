@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<string> loadedScenes = new List<string>();
         static readonly List<KeyValuePair<string, bool>> pendingLoads = new List<KeyValuePair<string, bool>>();
-        static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
+        internal static readonly List<Object> pendingDestroys = new List<Object>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static Dictionary<PairKey, PairKey> contacts = new Dictionary<PairKey, PairKey>();
@@ -59,7 +59,7 @@ namespace UnityEngine
             foreach (var go in LiveObjects())
                 if (go.isActive && !go.destroyed)
                     foreach (var c in go.components.ToArray())
-                        if (c is Collider col && !col.destroyed && col.enabled) yield return col;
+                        if (c is Collider col && !col.destroyed) yield return col;
         }
 
         internal static string PathOf(GameObject go)
@@ -102,7 +102,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && !req.IsAbstract && go.GetComponent(req) == null) AddComponent(go, req);
             var c = AddComponentRaw(go, type);
             if (!go.isPrefab && go.isActive && !deferredSet.Contains(go)) ActivateComponent(c);
@@ -115,7 +115,7 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) ActivateComponent(c);
         }
 
-        /// <summary>Awake once, then OnEnable when enabled (an Animation plays its default clip if set to).</summary>
+        /// <summary>Awake once, then OnEnable (an Animation plays its default clip if set to).</summary>
         static void ActivateComponent(Component c)
         {
             if (c.destroyed || !c.owner.isActive) return;
@@ -123,7 +123,7 @@ namespace UnityEngine
                 c.awoken = true;
                 if (c is MonoBehaviour mb) Call(mb, "Awake");
             }
-            if (c is Behaviour b && b.isEnabled && !b.enableSent && !b.destroyed && b.owner.isActive) {
+            if (c is Behaviour b && !b.enableSent && !b.destroyed && b.owner.isActive) {
                 b.enableSent = true;
                 if (b is MonoBehaviour m) Call(m, "OnEnable");
                 else if (b is Animation a && a.playAutomatically && a.clip != null) a.Play();
@@ -147,23 +147,10 @@ namespace UnityEngine
             if (value) ActivateObject(go);
             else {
                 DisableBehaviours(go);
-                foreach (var c in go.components) if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                foreach (var c in go.components) if (c is MonoBehaviour mb) StopCoroutines(mb);
             }
         }
 
-        internal static void SetEnabled(Behaviour b, bool value)
-        {
-            if (b.isEnabled == value) return;
-            b.isEnabled = value;
-            if (b.destroyed || b.owner.isPrefab || !b.owner.isActive || !b.awoken) return;
-            if (value && !b.enableSent) {
-                b.enableSent = true;
-                if (b is MonoBehaviour m) Call(m, "OnEnable");
-            } else if (!value && b.enableSent) {
-                b.enableSent = false;
-                if (b is MonoBehaviour m) Call(m, "OnDisable");
-            }
-        }
         #endregion
 
         #region Messages
@@ -234,14 +221,14 @@ namespace UnityEngine
         #endregion
 
         #region Coroutines and Invoke
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
             if (routine == null) return null;
             if (mb.destroyed || mb.owner.isPrefab || !mb.owner.isActive) {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = mb, routine = routine };
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -271,10 +258,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour mb, string methodName)
+        internal static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (var co in coroutines.ToArray())
-                if (co.owner == (object)mb && (methodName == null || co.methodName == methodName)) { co.done = true; coroutines.Remove(co); }
+                if (co.owner == (object)mb) { co.done = true; coroutines.Remove(co); }
         }
 
         internal static void AddInvoke(MonoBehaviour mb, string method, float time)
@@ -304,7 +291,7 @@ namespace UnityEngine
         #region Frame
         static bool Runnable(MonoBehaviour mb)
         {
-            return !mb.destroyed && mb.awoken && mb.isEnabled && mb.owner.isActive && !mb.owner.destroyed;
+            return !mb.destroyed && mb.awoken && mb.owner.isActive && !mb.owner.destroyed;
         }
 
         internal static void Step()
@@ -323,7 +310,7 @@ namespace UnityEngine
             foreach (var mb in behaviours)
                 if (Runnable(mb) && !mb.started) {
                     mb.started = true;
-                    if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, null);
+                    if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             foreach (var mb in behaviours) if (Runnable(mb) && mb.started) Call(mb, "Update");
 
@@ -333,8 +320,8 @@ namespace UnityEngine
                 if (go.isActive)
                     foreach (var c in go.components.ToArray()) {
                         if (c.destroyed || !go.isActive) continue;
-                        if (c is Animation a && a.enabled) a.Tick(Time.delta);
-                        else if (c is NavMeshAgent n && n.enabled) n.Move(Time.delta);
+                        if (c is Animation a) a.Tick(Time.delta);
+                        else if (c is NavMeshAgent n) n.Move(Time.delta);
                     }
             TickTriggers();
             ProcessDestroys();
@@ -362,7 +349,7 @@ namespace UnityEngine
                 if (!now.ContainsKey(k) && Touchable(k.a) && Touchable(k.b)) Contact(k.a, k.b, "OnTriggerExit");
         }
 
-        static bool Touchable(Collider c) { return !c.destroyed && c.enabled && c.owner.isActive && !c.owner.destroyed; }
+        static bool Touchable(Collider c) { return !c.destroyed && c.owner.isActive && !c.owner.destroyed; }
 
         static void Contact(BoxCollider a, BoxCollider b, string message)
         {
@@ -373,18 +360,11 @@ namespace UnityEngine
         #endregion
 
         #region Destroy
-        internal static void ScheduleDestroy(Object obj, float t)
-        {
-            pendingDestroys.Add(new KeyValuePair<Object, float>(obj, t > 0f ? Time.scaledTime + t : float.NegativeInfinity));
-        }
-
         static void ProcessDestroys()
         {
-            foreach (var d in pendingDestroys.ToArray()) {
-                if (d.Value > Time.scaledTime + TimeEpsilon) continue;
-                pendingDestroys.Remove(d);
-                DestroyNow(d.Key);
-            }
+            var due = pendingDestroys.ToArray();
+            pendingDestroys.Clear();
+            foreach (var d in due) DestroyNow(d);
         }
 
         internal static void DestroyNow(Object obj)
@@ -407,7 +387,7 @@ namespace UnityEngine
             }
             if (c is MonoBehaviour mb) {
                 if (mb.awoken) Call(mb, "OnDestroy");
-                StopCoroutines(mb, null);
+                StopCoroutines(mb);
                 CancelInvoke(mb, null);
             }
             c.destroyed = true;
@@ -476,7 +456,6 @@ namespace UnityEngine
                 foreach (var pair in map.ToArray()) {
                     if (!(pair.Key is Component oc) || oc is Transform) continue;
                     var cc = (Component)pair.Value;
-                    if (oc is Behaviour ob) ((Behaviour)cc).isEnabled = ob.isEnabled;
                     oc.CopyTo(cc, remap);
                     if (oc.GetType().Assembly != engineAssembly) CopyFields(oc, cc, oc.GetType(), remap, 0);
                 }
@@ -560,7 +539,7 @@ namespace UnityEngine
             Input.Reset(); Screen.Reset(); Time.Reset(); PlayerPrefs.Unload();
             Application.quitRequested = false;
             Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Application.language = SystemLanguage.English;
+            Application.language = Application.MachineLanguage();
         }
 
         internal static IEnumerable<GameObject> SceneObjects()

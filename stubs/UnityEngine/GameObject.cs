@@ -16,18 +16,14 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool isStatic { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, new Type[0]) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             Engine.Register(this);
             cachedTransform = (Transform)Engine.AddComponentRaw(this, typeof(Transform));
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform { get { return cachedTransform; } }
-        public GameObject gameObject { get { return this; } }
 
         /// <summary>This object's own active flag (Unity 3.x: children keep their own flags).</summary>
         public bool active
@@ -61,11 +57,10 @@ namespace UnityEngine
         }
 
         /// <summary>Depth first over this object and its descendants; only active objects count.</summary>
-        public T GetComponentInChildren<T>() where T : class { return GetComponentInChildren(typeof(T)) as T; }
-        public Component GetComponentInChildren(Type type)
+        public T GetComponentInChildren<T>() where T : class
         {
-            var all = GetComponentsInChildren(type, false);
-            return all.Length > 0 ? all[0] : null;
+            var all = GetComponentsInChildren(typeof(T), false);
+            return all.Length > 0 ? all[0] as T : null;
         }
 
         public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
@@ -75,7 +70,6 @@ namespace UnityEngine
             foreach (var c in GetComponentsInChildren(typeof(T), includeInactive)) list.Add(c as T);
             return list.ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -93,14 +87,10 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public GUIText guiText { get { return GetComponent<GUIText>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
         #endregion
 
         #region Messages
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -108,13 +98,10 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        public void SendMessageUpwards(string methodName, SendMessageOptions options)
         {
             bool received = false;
-            for (Transform t = transform; t != null; t = t.parent) received |= Engine.Send(t.gameObject, methodName, value);
+            for (Transform t = transform; t != null; t = t.parent) received |= Engine.Send(t.gameObject, methodName, null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

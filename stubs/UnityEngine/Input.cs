@@ -15,19 +15,16 @@ namespace UnityEngine
         Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
     public static class Input
     {
@@ -60,7 +57,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return MouseKey(key, buttonDown) ?? keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return MouseKey(key, button) ?? keysDown.Contains(key); }
         static bool? MouseKey(KeyCode key, bool state) { return key == KeyCode.Mouse0 ? state : key == KeyCode.Mouse1 || key == KeyCode.Mouse2 ? false : (bool?)null; }
         public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonDown; } }
 
@@ -71,7 +67,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return currentTouches.Length; } }
         public static Touch GetTouch(int index) { return currentTouches[index]; }
-        public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
 
         public static Vector3 acceleration { get { return accel; } }
     }
@@ -82,7 +77,7 @@ namespace UnityEngine
         internal static ScreenOrientation screenOrientation = ScreenOrientation.LandscapeLeft;
         public static int width { get { return screenWidth; } }
         public static int height { get { return screenHeight; } }
-        public static ScreenOrientation orientation { get { return screenOrientation; } set { screenOrientation = value; } }
+        public static ScreenOrientation orientation { get { return screenOrientation; } }
 
         internal static void Reset() { screenWidth = 480; screenHeight = 320; screenOrientation = ScreenOrientation.LandscapeLeft; }
     }

@@ -12,53 +12,39 @@ namespace UnityEngine
     public class Material : Object
     {
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
-            name = source.name; shader = source.shader; color = source.color; renderQueue = source.renderQueue;
+            name = source.name; color = source.color; renderQueue = source.renderQueue;
         }
-        public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public int renderQueue { get; set; } = 2000;
     }
 
     public class Renderer : Component
     {
-        Material[] shared = new Material[0];
+        Material shared;
         bool instanced;
         public bool enabled { get; set; } = true;
         public int lightmapIndex { get; set; } = -1;
         public Vector4 lightmapTilingOffset { get; set; } = new Vector4(1, 1, 0, 0);
 
-        public Material sharedMaterial
-        {
-            get { return shared.Length > 0 ? shared[0] : null; }
-            set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; instanced = false; }
-        }
-        public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instanced = false; } }
+        public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
 
-        /// <summary>This renderer's own copy of its materials, made on first use as Unity does.</summary>
+        /// <summary>This renderer's own copy of its material, made on first use as Unity does.</summary>
         public Material material
         {
-            get { Instance(); return sharedMaterial; }
-            set { sharedMaterial = value; instanced = true; }
-        }
-        public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; instanced = true; } }
-
-        void Instance()
-        {
-            if (instanced) return;
-            if (shared.Length == 0) shared = new[] { new Material() };
-            for (int i = 0; i < shared.Length; i++)
-                shared[i] = shared[i] == null ? new Material() : new Material(shared[i]) { name = shared[i].name + " (Instance)" };
-            instanced = true;
+            get {
+                if (!instanced) shared = shared == null ? new Material() : new Material(shared) { name = shared.name + " (Instance)" };
+                instanced = true;
+                return shared;
+            }
         }
 
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             var r = (Renderer)clone;
             r.enabled = enabled; r.lightmapIndex = lightmapIndex; r.lightmapTilingOffset = lightmapTilingOffset;
-            r.shared = (Material[])shared.Clone();
+            r.shared = shared;
         }
     }
 
@@ -67,7 +53,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -75,8 +60,6 @@ namespace UnityEngine
     {
         List<int[]> subMeshes = new List<int[]> { new int[0] };
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
         public int vertexCount { get { return vertices.Length; } }
 
@@ -94,53 +77,31 @@ namespace UnityEngine
         public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
         public void SetTriangles(int[] triangles, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); subMeshes[submesh] = (int[])triangles.Clone(); }
 
-        public void Clear()
-        {
-            vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0];
-            subMeshes = new List<int[]> { new int[0] };
-        }
         public void Optimize() { }
 
-        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
-        /// <summary>Joins the instances' vertices (moved by their matrices) and the chosen submesh's triangles.</summary>
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
+        /// <summary>Joins the instances' vertices (moved by their matrices) and their first submesh's triangles into one submesh.</summary>
+        public void CombineMeshes(CombineInstance[] combine)
         {
-            var verts = new List<Vector3>(); var norms = new List<Vector3>(); var uvs = new List<Vector2>(); var uvs2 = new List<Vector2>();
-            var subs = new List<int[]>(); var merged = new List<int>();
-            bool hasNormals = true, hasUv = true, hasUv2 = true;
-            foreach (var ci in combine) {
-                if (ci.mesh == null) continue;
-                Mesh m = ci.mesh;
-                hasNormals &= m.normals.Length == m.vertexCount; hasUv &= m.uv.Length == m.vertexCount; hasUv2 &= m.uv2.Length == m.vertexCount;
-            }
+            var verts = new List<Vector3>(); var uvs2 = new List<Vector2>(); var merged = new List<int>();
+            bool hasUv2 = true;
+            foreach (var ci in combine) if (ci.mesh != null) hasUv2 &= ci.mesh.uv2.Length == ci.mesh.vertexCount;
             foreach (var ci in combine) {
                 Mesh m = ci.mesh;
                 if (m == null) continue;
                 int start = verts.Count;
                 Matrix4x4 mat = ci.transform;
-                foreach (var v in m.vertices) verts.Add(useMatrices ? mat.MultiplyPoint3x4(v) : v);
-                if (hasNormals) foreach (var n in m.normals) norms.Add(useMatrices ? mat.MultiplyVector(n).normalized : n);
-                if (hasUv) uvs.AddRange(m.uv);
+                foreach (var v in m.vertices) verts.Add(mat.MultiplyPoint3x4(v));
                 if (hasUv2) uvs2.AddRange(m.uv2);
-                int[] src = ci.subMeshIndex < m.subMeshCount ? m.subMeshes[ci.subMeshIndex] : new int[0];
-                var tris = new int[src.Length];
-                for (int i = 0; i < src.Length; i++) tris[i] = src[i] + start;
-                if (mergeSubMeshes) merged.AddRange(tris); else subs.Add(tris);
+                foreach (int t in m.subMeshes[0]) merged.Add(t + start);
             }
             vertices = verts.ToArray();
-            normals = hasNormals ? norms.ToArray() : new Vector3[0];
-            uv = hasUv ? uvs.ToArray() : new Vector2[0];
             uv2 = hasUv2 ? uvs2.ToArray() : new Vector2[0];
-            subMeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : (subs.Count > 0 ? subs : new List<int[]> { new int[0] });
+            subMeshes = new List<int[]> { merged.ToArray() };
         }
 
         internal override Object CloneAsset()
         {
-            var m = new Mesh {
-                vertices = (Vector3[])vertices.Clone(), normals = (Vector3[])normals.Clone(), uv = (Vector2[])uv.Clone(),
-                uv2 = (Vector2[])uv2.Clone()
-            };
+            var m = new Mesh { vertices = (Vector3[])vertices.Clone(), uv2 = (Vector2[])uv2.Clone() };
             m.subMeshes = subMeshes.ConvertAll(t => (int[])t.Clone());
             return m;
         }
@@ -148,22 +109,9 @@ namespace UnityEngine
 
     public sealed class MeshFilter : Component
     {
-        Mesh shared;
-        bool instanced;
-        public Mesh sharedMesh { get { return shared; } set { shared = value; instanced = false; } }
-        /// <summary>This filter's own copy of the mesh, made on first use as Unity does.</summary>
-        public Mesh mesh
-        {
-            get {
-                if (!instanced) {
-                    shared = shared == null ? new Mesh() : (Mesh)shared.CloneAsset();
-                    instanced = true;
-                }
-                return shared;
-            }
-            set { shared = value; instanced = true; }
-        }
-        internal override void CopyTo(Component clone, Func<object, object> remap) { ((MeshFilter)clone).shared = shared; }
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh { set { sharedMesh = value; } }
+        internal override void CopyTo(Component clone, Func<object, object> remap) { ((MeshFilter)clone).sharedMesh = sharedMesh; }
     }
 
     public sealed class TextMesh : Component
@@ -179,7 +127,7 @@ namespace UnityEngine
         public Vector2 pixelOffset { get; set; }
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
-            var g = (GUIText)clone; g.isEnabled = isEnabled; g.text = text; g.material = new Material(material); g.pixelOffset = pixelOffset;
+            var g = (GUIText)clone; g.text = text; g.material = new Material(material); g.pixelOffset = pixelOffset;
         }
     }
 
@@ -188,16 +136,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-
-        /// <summary>The first enabled camera tagged MainCamera on an active scene object.</summary>
-        public static Camera main
-        {
-            get {
-                foreach (var go in Engine.LiveObjects())
-                    if (go.active && go.tag == "MainCamera") { var c = go.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
-                return null;
-            }
-        }
 
         /// <summary>A ray from the camera along its forward axis through the screen point (perspective or orthographic).</summary>
         public Ray ScreenPointToRay(Vector3 position)
@@ -213,15 +151,12 @@ namespace UnityEngine
 
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
-            var c = (Camera)clone; c.isEnabled = isEnabled; c.fieldOfView = fieldOfView; c.orthographic = orthographic; c.orthographicSize = orthographicSize;
+            var c = (Camera)clone; c.fieldOfView = fieldOfView; c.orthographic = orthographic; c.orthographicSize = orthographicSize;
         }
     }
 
     public sealed class AudioClip : Object
     {
-        public AudioClip() { }
-        public AudioClip(string name, float length) { this.name = name; this.length = length; }
-        public float length { get; set; }
     }
 
     /// <summary>Logs what plays: music through Play, sounds through PlayOneShot.</summary>
@@ -231,8 +166,6 @@ namespace UnityEngine
         bool playing;
         public AudioClip clip { get { return currentClip; } set { currentClip = value; playing = false; } }
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying { get { return playing && currentClip != null; } }
 
         public void Play()
@@ -242,8 +175,7 @@ namespace UnityEngine
             Engine.Log("[music] " + currentClip.name);
         }
         public void Stop() { playing = false; }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip == null) return;
             Engine.Log("[sound] " + clip.name);
@@ -252,7 +184,7 @@ namespace UnityEngine
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             var a = (AudioSource)clone;
-            a.isEnabled = isEnabled; a.currentClip = currentClip; a.loop = loop; a.mute = mute; a.volume = volume;
+            a.currentClip = currentClip; a.loop = loop;
         }
     }
 
@@ -263,21 +195,17 @@ namespace UnityEngine
         bool hasDestination, stopped;
         public float speed { get; set; } = 3.5f;
         public float acceleration { get; set; } = 8f;
-        public Vector3 velocity { get; private set; }
 
         public Vector3 destination
         {
             get { return hasDestination ? dest : transform.position; }
-            set { SetDestination(value); }
+            set { dest = value; hasDestination = true; stopped = false; }
         }
-        public bool SetDestination(Vector3 target) { dest = target; hasDestination = true; stopped = false; return true; }
         public float remainingDistance { get { return hasDestination ? Vector3.Distance(transform.position, dest) : 0f; } }
-        public void Stop() { stopped = true; velocity = Vector3.zero; }
-        public void Resume() { stopped = false; }
+        public void Stop() { stopped = true; }
 
         internal void Move(float dt)
         {
-            velocity = Vector3.zero;
             if (!hasDestination || stopped || dt <= 0f) return;
             Vector3 pos = transform.position, d = dest - pos;
             float dist = d.magnitude;
@@ -285,7 +213,6 @@ namespace UnityEngine
             float step = Mathf.Min(speed * dt, dist);
             Vector3 dir = d / dist;
             transform.position = pos + dir * step;
-            velocity = dir * speed;
             Vector3 flat = new Vector3(dir.x, 0, dir.z);
             if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
         }
@@ -293,7 +220,7 @@ namespace UnityEngine
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             var n = (NavMeshAgent)clone;
-            n.isEnabled = isEnabled; n.speed = speed; n.acceleration = acceleration;
+            n.speed = speed; n.acceleration = acceleration;
         }
     }
 }

@@ -10,10 +10,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
         public RequireComponent(Type t) { m_Type0 = t; }
         public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-        public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
     }
 
     [Flags]
@@ -77,11 +76,9 @@ namespace UnityEngine
         }
 
         /// <summary>Destroyed at the end of the frame (OnDestroy sent then).</summary>
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            Engine.ScheduleDestroy(obj, t);
+            if (!IsNull(obj)) Engine.pendingDestroys.Add(obj);
         }
         public static void DestroyImmediate(Object obj)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -15,38 +13,21 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        internal bool isEnabled = true;
-        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
         public bool isTrigger { get; set; }
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         /// <summary>Ray entry distance, or -1 when missed or when the origin is inside.</summary>
-        internal virtual float Intersect(Ray ray, out Vector3 normal) { normal = Vector3.zero; return -1f; }
+        internal virtual float Intersect(Ray ray) { return -1f; }
 
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             var c = (Collider)clone;
-            c.isEnabled = isEnabled; c.isTrigger = isTrigger;
+            c.isTrigger = isTrigger;
         }
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
-
-        public override Bounds bounds
-        {
-            get {
-                GetBox(out Vector3 c, out Vector3[] axes, out Vector3 half);
-                Vector3 e = Vector3.zero;
-                for (int i = 0; i < 3; i++) {
-                    Vector3 a = axes[i] * half[i];
-                    e += new Vector3(Mathf.Abs(a.x), Mathf.Abs(a.y), Mathf.Abs(a.z));
-                }
-                return new Bounds(c, e * 2f);
-            }
-        }
 
         /// <summary>World-space oriented box: centre, unit axes and half extents.</summary>
         internal void GetBox(out Vector3 c, out Vector3[] axes, out Vector3 half)
@@ -54,18 +35,16 @@ namespace UnityEngine
             Transform t = transform;
             Quaternion r = t.rotation;
             Vector3 s = t.lossyScale;
-            c = t.TransformPoint(center);
+            c = t.position;
             axes = new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward };
             half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
         }
 
-        internal override float Intersect(Ray ray, out Vector3 normal)
+        internal override float Intersect(Ray ray)
         {
-            normal = Vector3.zero;
             GetBox(out Vector3 c, out Vector3[] axes, out Vector3 half);
             Vector3 o = ray.origin - c;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            int hitAxis = -1; float hitSign = 0;
             bool inside = true;
             for (int i = 0; i < 3; i++) {
                 float po = Vector3.Dot(o, axes[i]), pd = Vector3.Dot(ray.direction, axes[i]);
@@ -75,15 +54,12 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (-half[i] - po) / pd, t2 = (half[i] - po) / pd;
-                float sign = -1f;
-                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; sign = 1f; }
-                if (t1 > tMin) { tMin = t1; hitAxis = i; hitSign = sign; }
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tMin) tMin = t1;
                 if (t2 < tMax) tMax = t2;
                 if (tMin > tMax) return -1f;
             }
-            if (inside || tMin < 0f || hitAxis < 0) return -1f;
-            normal = axes[hitAxis] * hitSign;
-            return tMin;
+            return inside || tMin < 0f ? -1f : tMin;
         }
 
         /// <summary>Separating-axis test of two world boxes; touching faces do not count.</summary>
@@ -107,7 +83,7 @@ namespace UnityEngine
         {
             base.CopyTo(clone, remap);
             var b = (BoxCollider)clone;
-            b.center = center; b.size = size;
+            b.size = size;
         }
     }
 
@@ -115,21 +91,10 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction), out _, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(new Ray(origin, direction), out _, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out _, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-        public static bool Raycast(Ray ray) { return Raycast(ray, out _, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, float distance) { return Raycast(ray, out _, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray, out _, distance, layerMask); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 
-        /// <summary>Nearest enabled collider of an active scene object on a masked layer; colliders holding the origin are not hit.</summary>
+        /// <summary>Nearest collider of an active scene object on a masked layer; colliders holding the origin are not hit.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = new RaycastHit();
@@ -145,9 +110,9 @@ namespace UnityEngine
             if (ray.direction.sqrMagnitude == 0f) return hits.ToArray();
             foreach (var col in Engine.ActiveColliders()) {
                 if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
-                float t = col.Intersect(ray, out Vector3 n);
+                float t = col.Intersect(ray);
                 if (t < 0f || t > distance) continue;
-                hits.Add(new RaycastHit { collider = col, distance = t, point = ray.GetPoint(t), normal = n });
+                hits.Add(new RaycastHit { collider = col, distance = t });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits.ToArray();
