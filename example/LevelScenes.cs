@@ -95,14 +95,17 @@ public static class LevelScenes
         Build.Add<PlayerObjectiveCoordinator>(players, "objective", objective, "objectiveCompletedScorePrefab", LevelPrefabs.ObjectiveScore);
         Build.Add<PlayersScoreCoordinator>(players);
 
+        Spawner<AllySpawnController>(root, "GraceSpawn", LevelPrefabs.GraceBonus, 'G', "respawnTimeout", 10f);
+        Spawner<AllySpawnController>(root, "SuperCapsSpawn", LevelPrefabs.SuperCaps, 'S', "respawnTimeout", 15f);
+        Spawner<EnemySpawnController>(root, "EnemySpawn", LevelPrefabs.SightedEnemy, 'E', "respawnTimeout", 4f);
+        // Built before the kikko spawner so it updates first (a script execution order): its hunter listens
+        // before the first kikkos are announced.
+        var hunters = Spawner<EntityHunterEnemySpawnController>(root, "HunterSpawn", LevelPrefabs.HunterEnemy, 'H', "respawnTimeout", 4f);
         var kikkos = Spawner<AllySpawnController>(root, "KikkoSpawn", LevelPrefabs.Kikko, '\0', "respawnTimeout", 3f);
         Node<KikkoSpawnNode>(kikkos, 'K', "startingDirection", CharacterMotor.Direction.Right, "rotationConstraint", KikkoController.Rotation.None);
         Node<KikkoSpawnNode>(kikkos, 'L', "startingDirection", CharacterMotor.Direction.Left, "rotationConstraint", KikkoController.Rotation.Clockwise);
         Node<KikkoSpawnNode>(kikkos, 'M', "startingDirection", CharacterMotor.Direction.Right, "rotationConstraint", KikkoController.Rotation.None);
-        Spawner<AllySpawnController>(root, "GraceSpawn", LevelPrefabs.GraceBonus, 'G', "respawnTimeout", 10f);
-        Spawner<AllySpawnController>(root, "SuperCapsSpawn", LevelPrefabs.SuperCaps, 'S', "respawnTimeout", 15f);
-        Spawner<EnemySpawnController>(root, "EnemySpawn", LevelPrefabs.SightedEnemy, 'E', "respawnTimeout", 4f);
-        Spawner<EntityHunterEnemySpawnController>(root, "HunterSpawn", LevelPrefabs.HunterEnemy, 'H', "respawnTimeout", 4f, "preyEntitySpawnController", kikkos.GetComponent<AllySpawnController>());
+        Build.Set(hunters.GetComponent<EntityHunterEnemySpawnController>(), "preyEntitySpawnController", kikkos.GetComponent<AllySpawnController>());
 
         Build.Add<GameplayController>(gameplay, "difficultyFactors", new[] { 1f, 1.5f, 2f });
     }

@@ -71,6 +71,13 @@ public class AllySpawnController : EntitySpawnController
 	{
 		yield return new WaitForSeconds (respawnTimeout);
 		
+		// An occupied node refuses the ally: tries a random node once a frame until one takes an instance.
+		int pendingCount = respawnableAllyInstances.Count;
 		SpawnEntityAtNode (GetRandomNode ());
+		while (respawnableAllyInstances.Count == pendingCount) {
+			yield return null;
+			pendingCount = respawnableAllyInstances.Count;
+			SpawnEntityAtNode (GetRandomNode ());
+		}
 	}
 }

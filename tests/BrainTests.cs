@@ -67,7 +67,7 @@ public class BrainTests
     [InlineData(E.Fleeing, "power end", E.Idle)]
     [InlineData(E.Dead, "power end", E.Dead)]
     [InlineData(E.Wandering, "player near", E.Chasing)]
-    [InlineData(E.Wandering, "dead player near", E.Wandering)]
+    [InlineData(E.Wandering, "dead player near", E.Chasing)]   // kikko L, 2 units away, instead
     [InlineData(E.Chasing, "player far", E.Wandering)]
     [InlineData(E.Chasing, "player gone", E.Wandering)]
     [InlineData(E.Dead, "dying ends", E.Dead)]
@@ -95,7 +95,7 @@ public class BrainTests
         Assert.Equal(happening == "dying ends", died);
         Assert.Equal(expected == E.Spawning || expected == E.Dead, hunter.IsIntangible());
         if (expected == E.Chasing)
-            Assert.Equal(player.transform, hunter.ChasedTransform);
+            Assert.Equal(happening == "player near" ? player.transform : Play.Kikko(11f, 3f).transform, hunter.ChasedTransform);
     }
 
     // Bumping: a wandering or chasing enemy heads back where it came from (a chasing one wanders); kikkos die
@@ -148,7 +148,7 @@ public class BrainTests
         Assert.Equal(chases, Play.Is(sighted, E.Chasing));
     }
 
-    // A hunter learns of kikkos its prey spawner spawns and chases one in range.
+    // A hunter skips a kikko in range while it is gone and chases it once it has respawned.
     [Fact]
     public void HunterChasesRespawnedKikkos()
     {
@@ -159,10 +159,12 @@ public class BrainTests
         l.SetCollectedByEnemy(hunter);
         EngineHost.RunSeconds(0.6f);
         Assert.False(l.gameObject.active);
+        hunter.Brain = hunter.Brains[E.Wandering];
+        hunter.Update();
+        Assert.True(Play.Is(hunter, E.Wandering));
+
         spawner.SpawnEntityAtNode(spawner.GetComponentsInChildren<KikkoSpawnNode>().First(n => n.transform.position.x == 11f));
         Assert.True(l.gameObject.active);
-
-        hunter.Brain = hunter.Brains[E.Wandering];
         hunter.Update();
         Assert.True(Play.Is(hunter, E.Chasing));
         Assert.Equal(l.transform, hunter.ChasedTransform);

@@ -161,6 +161,13 @@ public class PlayTests
         Assert.False(m.gameObject.active || l.gameObject.active);
         Assert.Contains(World.All<KikkoSpawnNode>(), n => Vector3.Distance(n.transform.position, k.transform.position) < 0.01f);
         Assert.Equal(100, player.Score.PointsTotalForCategory("Kikkos"));
+        Assert.True(World.Until(() => m.gameObject.active && l.gameObject.active, 150));
+        for (var round = 0; round < 3; round++)   // with the other two alive, each busy node picked is tried again
+        {
+            sighted.transform.position = m.transform.position;
+            Assert.True(World.Until(() => !m.gameObject.active, 30));
+            Assert.True(World.Until(() => m.gameObject.active, 150));
+        }
     }
 
     // Job 12: the grace bonus freezes the lifetime for its interval, then the lifetime runs again.
@@ -212,12 +219,14 @@ public class PlayTests
         Assert.True(sighted.gameObject.active);
     }
 
-    // Job 14: an enemy spawns, idles, wanders to flee points, chases a player in range and gives up out of range.
+    // Job 14: an enemy spawns, idles, wanders to flee points, chases a player in range and gives up out of range;
+    // a hunter chases one of the level's first kikkos.
     [Fact]
     public void EnemySpawnsWandersChasesAndGivesUp()
     {
         var player = World.Level();
         var hunter = World.Find<EntityHunterEnemyController>();
+        var k = Play.Kikko(1f, 3f);
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Spawning));
         Assert.True(hunter.IsIntangible() && hunter.SpawningStateGameObject.active);
         Assert.True(World.Until(() => !Play.Is(hunter, EnemyController.BrainStates.Spawning), 60));
@@ -239,6 +248,11 @@ public class PlayTests
         Play.Put(hunter, 11f, 1f);
         EngineHost.Step();
         Assert.True(Play.Is(hunter, EnemyController.BrainStates.Wandering));
+
+        Play.Put(hunter, k.transform.position.x, 1f);
+        EngineHost.Step();
+        Assert.True(Play.Is(hunter, EnemyController.BrainStates.Chasing));
+        Assert.Equal(k.transform, hunter.ChasedTransform);
     }
 
     // Job 15: an enemy kills a tangible player; after the dying animation and the timeout it respawns intangible.
