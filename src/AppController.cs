@@ -88,10 +88,18 @@ public class AppController : MonoBehaviour
 	#endregion
 
 	#region MonoBehaviour Methods
+	/// <summary>
+	/// With no level in the preferences, stores the first level there, so the level screen names the
+	/// level that Play loads; its best score is kept under that name.
+	/// </summary>
 	public void Awake()
 	{
 		sharedAppController = this;
 		DontDestroyOnLoad(gameObject);
+		UserPreferencesContext preferences = UserPreferencesContext.CurrentContext;
+		if (string.IsNullOrEmpty(preferences.LevelName)) {
+			preferences.LevelName = levelNames[0];
+		}
 	}
 
 	public void Start()
@@ -123,16 +131,11 @@ public class AppController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loads the level named in the preferences; with none there, the first level, stored there first
-	/// since the best score is kept under that name.
+	/// Loads the level named in the preferences.
 	/// </summary>
 	public void LoadLevel()
 	{
-		UserPreferencesContext preferences = UserPreferencesContext.CurrentContext;
-		if (string.IsNullOrEmpty(preferences.LevelName)) {
-			preferences.LevelName = levelNames[0];
-		}
-		Application.LoadLevel(preferences.LevelName);
+		Application.LoadLevel(UserPreferencesContext.CurrentContext.LevelName);
 	}
 
 	/// <summary>

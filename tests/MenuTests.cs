@@ -97,7 +97,7 @@ public class MenuTests
         World.Since();
         Menu.TapTab("Levels");
         Assert.DoesNotContain("[scene]", World.Since());
-        Assert.Equal(string.Empty, Menu.Text(Levels, "Level Name"));
+        Assert.Equal("Level1", Menu.Text(Levels, "Level Name"));
 
         World.Run("frames 40", "key Escape");
         Assert.NotNull(GameObject.FindWithTag(Title));
@@ -171,11 +171,10 @@ public class MenuTests
     public void LevelJob_LevelScreenShowsLevelBestScoreAndSettingsAndPlayLoadsTheLevelWithHudAndMusic()
     {
         World.ToTitle();
-        UserPreferencesContext.CurrentContext.LevelName = "Level2";
         UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
-        UserProgressionContext.CurrentContext.SetLevelBestScore("Level2", 1234);
+        UserProgressionContext.CurrentContext.SetLevelBestScore("Level1", 1234);
         Menu.TapTab("Levels");
-        Assert.Equal("Level2", Menu.Text(Levels, "Level Name"));
+        Assert.Equal("Level1", Menu.Text(Levels, "Level Name"));   // a first start names the first level
         Assert.Equal("1234", Menu.Text(Levels, "Best Score"));
         Assert.Equal("2 Hard", Menu.Shown(Levels, "Difficulty"));
         Assert.Equal("0 Touch", Menu.Shown(Levels, "Control"));
@@ -183,7 +182,7 @@ public class MenuTests
         World.Since();
         World.Tap(Levels, "Play");
         World.Run("frames 3");
-        Assert.Equal(new[] { "Level2", "InGameHUD" }, EngineHost.LoadedScenes);
+        Assert.Equal(new[] { "Level1", "InGameHUD" }, EngineHost.LoadedScenes);
         Assert.NotNull(World.Find<GameplayController>());
         Assert.NotNull(World.Find<InGameHudController>());
         Assert.Null(GameObject.FindWithTag(TabBar));
@@ -278,15 +277,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void App_PlayOnTheTitleWithNoLevelChosenStoresAndLoadsTheFirstLevel()
+    public void App_PlayOnTheTitleLoadsTheLevelInThePreferences()
     {
         World.ToTitle();
-        Assert.Equal(string.Empty, UserPreferencesContext.CurrentContext.LevelName);
+        UserPreferencesContext.CurrentContext.LevelName = "Level2";
         World.Since();
         World.Tap(Title, "Play");
         Assert.Contains("[sound] Selection", World.Since());
-        Assert.Equal("Level1", UserPreferencesContext.CurrentContext.LevelName);
-        Assert.Equal("Level1", EngineHost.LoadedScenes[0]);
+        Assert.Equal("Level2", EngineHost.LoadedScenes[0]);
     }
 
     [Theory]
