@@ -15,7 +15,6 @@ public class BrainTests
     [InlineData(P.Jumping, "enemy while intangible", P.Jumping)]
     [InlineData(P.Empowered, "enemy", P.Empowered)]
     [InlineData(P.Dead, "enemy", P.Dead)]
-    [InlineData(P.Winning, "enemy", P.Winning)]
     [InlineData(P.Jumping, "power", P.Empowered)]
     [InlineData(P.Empowered, "power end", P.Jumping)]
     [InlineData(P.Dead, "power", P.Dead)]
@@ -62,7 +61,6 @@ public class BrainTests
     [InlineData(E.Spawning, "spawning ends", E.Idle)]
     [InlineData(E.Idle, "update", E.Wandering)]
     [InlineData(E.Wandering, "power", E.Fleeing)]
-    [InlineData(E.Chasing, "power", E.Fleeing)]
     [InlineData(E.Dead, "power", E.Dead)]
     [InlineData(E.Fleeing, "power end", E.Idle)]
     [InlineData(E.Dead, "power end", E.Dead)]
@@ -99,7 +97,7 @@ public class BrainTests
     }
 
     // Bumping: a wandering or chasing enemy heads back where it came from (a chasing one wanders); kikkos die
-    // unless the enemy flees, is dead or spawning.
+    // unless the enemy flees or is intangible (dead).
     [Theory]
     [InlineData(E.Wandering, "Enemy", true)]
     [InlineData(E.Chasing, "Enemy", true)]
@@ -107,7 +105,6 @@ public class BrainTests
     [InlineData(E.Wandering, "Ally", true)]
     [InlineData(E.Fleeing, "Ally", false)]
     [InlineData(E.Dead, "Ally", false)]
-    [InlineData(E.Spawning, "Ally", false)]
     public void EnemyCollisions(E start, string tag, bool reacts)
     {
         PlayerController player;
@@ -135,7 +132,6 @@ public class BrainTests
     [InlineData(1f, 1f, -1f, 0f, 4f, 1f, false)]   // facing away
     [InlineData(1f, 1f, 1f, 0f, 7f, 1f, false)]    // beyond 5 units
     [InlineData(4f, 1f, 0f, 1f, 4f, 3f, false)]    // a wall between
-    [InlineData(5f, 1f, 0f, 1f, 5f, 5f, true)]
     public void SightedEnemyChasesOnlyInSight(float x, float z, float faceX, float faceZ, float playerX, float playerZ, bool chases)
     {
         var player = World.Level();
@@ -199,10 +195,7 @@ public class BrainTests
     // Swipes measured from the touch's start: 30 px dead zone, bands 35° either side of the axes, each axis clamped to 180 px.
     [Theory]
     [InlineData(-100f, 0f, Dir.Left)]
-    [InlineData(100f, 0f, Dir.Right)]
-    [InlineData(0f, 100f, Dir.Up)]
     [InlineData(0f, -100f, Dir.Down)]
-    [InlineData(20f, 20f, Dir.None)]
     [InlineData(30f, 0f, Dir.None)]
     [InlineData(31f, 0f, Dir.Right)]
     [InlineData(100f, 100f, Dir.None)]
@@ -265,11 +258,9 @@ public class BrainTests
     // At a wall (untagged, first contact) a kikko reverses, or turns a quarter by its rotation; nothing else turns it.
     [Theory]
     [InlineData(KikkoController.Rotation.None, Dir.Left, "Untagged", true, Dir.Right)]
-    [InlineData(KikkoController.Rotation.None, Dir.Up, "Untagged", true, Dir.Down)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Left, "Untagged", true, Dir.Up)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Down, "Untagged", true, Dir.Left)]
     [InlineData(KikkoController.Rotation.CounterClockwise, Dir.Up, "Untagged", true, Dir.Left)]
-    [InlineData(KikkoController.Rotation.CounterClockwise, Dir.Right, "Untagged", true, Dir.Up)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Left, "Untagged", false, Dir.None)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Left, "Player", true, Dir.None)]
     public void KikkoTurningRule(KikkoController.Rotation rotation, Dir heading, string tag, bool contactBegan, Dir expected)

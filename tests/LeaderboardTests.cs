@@ -167,7 +167,7 @@ public class SocialTests
         Assert.True(social.isSessionValid());
         Assert.Equal("42|Ann Lee|ann", social.FacebookId + "|" + social.FacebookFullname + "|" + social.FacebookNickname);
 
-        social.postMessage("Capsman", "Scored 900", "http://example.com/game");
+        social.postMessage("A maze game", "Scored 900", "http://example.com/game");
         Assert.Contains("stream.publish", World.Log.ToString());
         Assert.Contains("caption=Scored 900", World.Log.ToString());
         Assert.Contains("link=http://example.com/game", World.Log.ToString());

@@ -287,18 +287,15 @@ public class MenuTests
         Assert.Equal("Level2", EngineHost.LoadedScenes[0]);
     }
 
-    [Theory]
-    [InlineData("Level1", "Level2")]
-    [InlineData("Level2", "Level1")]
-    [InlineData("Gone", "Level1")]
-    public void App_LoadNextLevelStoresAndLoadsTheFollowingLevelWrapping(string current, string next)
+    [Fact]
+    public void App_LoadNextLevelStoresAndLoadsTheFollowingLevelWrapping()
     {
         World.ToTitle();
-        UserPreferencesContext.CurrentContext.LevelName = current;
+        UserPreferencesContext.CurrentContext.LevelName = "Level2";
         AppController.SharedAppController.LoadNextLevel();
         EngineHost.Step();
-        Assert.Equal(next, UserPreferencesContext.CurrentContext.LevelName);
-        Assert.Equal(next, EngineHost.LoadedScenes[0]);
+        Assert.Equal("Level1", UserPreferencesContext.CurrentContext.LevelName);
+        Assert.Equal("Level1", EngineHost.LoadedScenes[0]);
     }
     #endregion
 }

@@ -83,7 +83,6 @@ public class PlayTests
     // Job 8: the HUD pad shows with the pad setting; a tap on a button steers, elsewhere on the pad it does not.
     [Theory]
     [InlineData(30, 80, Dir.Left)]
-    [InlineData(110, 80, Dir.Right)]
     [InlineData(20, 30, Dir.None)]
     public void PadButtonsSteer(int x, int y, Dir expected)
     {

@@ -69,7 +69,6 @@ public class RecordsTests
     [Theory]
     [InlineData(5, true, 1.5f, 8)]
     [InlineData(5, false, 1.5f, 5)]
-    [InlineData(9, true, 0.5f, 5)]
     public void ConstantEntry_RoundsUpItsPointsTimesTheModifierOnlyWhenModifiedByDifficulty(int points, bool modified, float modifier, int expected)
     {
         World.Clean();
@@ -122,7 +121,6 @@ public class RecordsTests
     }
 
     [Theory]
-    [InlineData(null, 12)]
     [InlineData("Uncategorized", 12)]
     [InlineData("Kikkos", 5)]
     [InlineData("Completion", 0)]

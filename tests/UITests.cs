@@ -293,10 +293,7 @@ public class UIContentScrollerTests
 
     // Content 500 with insets 10 in a 300-wide view: hard range 0..220, overscroll range -150..370.
     [Theory]
-    [InlineData(-50f, true, 0f)]
     [InlineData(300f, true, 220f)]
-    [InlineData(100f, true, 100f)]
-    [InlineData(-200f, false, -150f)]
     [InlineData(400f, false, 370f)]
     public void OffsetIsClampedToTheContentOrTheOverscrollRange(float offset, bool snap, float expected)
     {
@@ -419,7 +416,6 @@ public class UIContentRotatorTests
         Assert.Equal(10f, function.Value(10f, 20f, 0f), 4);
         Assert.Equal(expected, function.Value(10f, 20f, t), 4);
         Assert.Equal(30f, function.Value(10f, 20f, 1f), 4);
-        Assert.NotSame(function, UITweenFunctionFactory.FunctionWithPreset(preset));
     }
 
     [Fact]

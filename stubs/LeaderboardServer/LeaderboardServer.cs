@@ -58,7 +58,7 @@ public class LeaderboardServer
                     return;
                 int status; string text;
                 lock (boards)
-                    Answer(method, target, headers, body, out status, out text);
+                    Answer(method, target, body, out status, out text);
                 Console.WriteLine("[leaderboard] " + method + " " + target + " -> " + status);
                 byte[] content = Encoding.UTF8.GetBytes(text);
                 string head = "HTTP/1.1 " + status + " " + (status == 200 ? "OK" : status == 404 ? "Not Found" : "Bad Request") +
@@ -100,14 +100,13 @@ public class LeaderboardServer
         return line.ToString();
     }
 
-    private void Answer(string method, string target, Dictionary<string, string> headers, byte[] body, out int status, out string text)
+    private void Answer(string method, string target, byte[] body, out int status, out string text)
     {
         int question = target.IndexOf('?');
         string path = question < 0 ? target : target.Substring(0, question);
         Dictionary<string, string> fields = ParseForm(question < 0 ? "" : target.Substring(question + 1));
-        string contentType;
-        if (method == "POST" && headers.TryGetValue("Content-Type", out contentType))
-            foreach (KeyValuePair<string, string> field in ParseBody(contentType, body))
+        if (method == "POST")
+            foreach (KeyValuePair<string, string> field in ParseForm(Encoding.UTF8.GetString(body)))
                 fields[field.Key] = field.Value;
         string call = path.Substring(path.LastIndexOf('/') + 1);
         string name, userId, userName, scoreText, startText, countText;
@@ -182,25 +181,6 @@ public class LeaderboardServer
             int equals = pair.IndexOf('=');
             string key = equals < 0 ? pair : pair.Substring(0, equals), value = equals < 0 ? "" : pair.Substring(equals + 1);
             fields[WebUtility.UrlDecode(key)] = WebUtility.UrlDecode(value);
-        }
-        return fields;
-    }
-
-    /// <summary>Form fields of a POST body, url-encoded or multipart.</summary>
-    private static Dictionary<string, string> ParseBody(string contentType, byte[] body)
-    {
-        string text = Encoding.UTF8.GetString(body);
-        int boundaryAt = contentType.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-        if (!contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) || boundaryAt < 0)
-            return ParseForm(text);
-        Dictionary<string, string> fields = new Dictionary<string, string>();
-        string boundary = "--" + contentType.Substring(boundaryAt + 9).Trim('"');
-        foreach (string part in text.Split(boundary)) {
-            int nameAt = part.IndexOf("name=", StringComparison.OrdinalIgnoreCase), split = part.IndexOf("\r\n\r\n");
-            if (nameAt < 0 || split < 0)
-                continue;
-            string name = part.Substring(nameAt + 5).Split(';', '\r')[0].Trim('"');
-            fields[name] = part.Substring(split + 4).TrimEnd('\r', '\n');
         }
         return fields;
     }

@@ -22,17 +22,15 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        internal static SystemLanguage language = MachineLanguage();
         internal static bool quitRequested;
 
         public static bool isPlaying { get { return true; } }
         public static bool isLoadingLevel { get { return Engine.IsLoadingLevel; } }
-        public static NetworkReachability internetReachability { get { return reachability; } }
-        public static SystemLanguage systemLanguage { get { return language; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static SystemLanguage systemLanguage { get { return MachineLanguage(); } }
 
         /// <summary>The language of this machine's user interface culture (Unknown when it has no such name).</summary>
-        internal static SystemLanguage MachineLanguage()
+        static SystemLanguage MachineLanguage()
         {
             var culture = CultureInfo.CurrentUICulture;
             while (!culture.IsNeutralCulture && !culture.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;

@@ -538,8 +538,6 @@ namespace UnityEngine
             Resources.registered.Clear();
             Input.Reset(); Screen.Reset(); Time.Reset(); PlayerPrefs.Unload();
             Application.quitRequested = false;
-            Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Application.language = Application.MachineLanguage();
         }
 
         internal static IEnumerable<GameObject> SceneObjects()

@@ -58,8 +58,6 @@ namespace UnityEngine
         public static void SetOrientation(ScreenOrientation orientation) { Screen.screenOrientation = orientation; }
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour.</summary>
         public static void Pause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
-        public static void SetInternetReachability(NetworkReachability reachability) { Application.reachability = reachability; }
-        public static void SetSystemLanguage(SystemLanguage language) { Application.language = language; }
         /// <summary>True once Application.Quit has run.</summary>
         public static bool QuitRequested { get { return Application.quitRequested; } }
         #endregion
