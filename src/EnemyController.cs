@@ -158,7 +158,7 @@ public class EnemyController : MonoBehaviour
 	/// <summary>
 	/// Every state object must be assigned, since SetActiveStateGameObject calls into each.
 	/// </summary>
-	public List<GameObject> StateGameObjects
+	List<GameObject> StateGameObjects
 	{
 		get {
 			if (stateGameObjects == null) {

@@ -21,7 +21,7 @@ public class ItemCollectionObjectiveController : ObjectiveController
 	[SerializeField]
 	string inventoryTag;
 
-	public int NumberOfItemsCollected
+	int NumberOfItemsCollected
 	{
 		get {
 			return Player == null ? 0 : Player.Inventory.NumberOfItemsWithTag(inventoryTag);
