@@ -231,7 +231,9 @@ public class CharacterMotor : MonoBehaviour
 	public Direction InvertDirection (Direction direction)
 	{
 		Direction unknown = Direction.None;
-		OppositeDirections.TryGetValue (direction, out unknown);
+		if (!OppositeDirections.TryGetValue (direction, out unknown)) {
+			unknown = Direction.None;
+		}
 		return unknown;
 	}
 	

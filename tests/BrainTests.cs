@@ -258,6 +258,7 @@ public class BrainTests
     // At a wall (untagged, first contact) a kikko reverses, or turns a quarter by its rotation; nothing else turns it.
     [Theory]
     [InlineData(KikkoController.Rotation.None, Dir.Left, "Untagged", true, Dir.Right)]
+    [InlineData(KikkoController.Rotation.None, Dir.None, "Untagged", true, Dir.None)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Left, "Untagged", true, Dir.Up)]
     [InlineData(KikkoController.Rotation.Clockwise, Dir.Down, "Untagged", true, Dir.Left)]
     [InlineData(KikkoController.Rotation.CounterClockwise, Dir.Up, "Untagged", true, Dir.Left)]
@@ -269,6 +270,7 @@ public class BrainTests
         var kikko = Play.Kikko(9f, 5f);
         kikko.RotationConstraint = rotation;
         Play.Put(kikko, 7f, 5f);
+        kikko.Motor.StopMotion();
         kikko.Motor.DesiredDirection = heading;
         kikko.Motor.ProcessMotion();
         Assert.Equal(heading, kikko.Motor.CurrentDirection);
