@@ -26,9 +26,9 @@ public static class LevelPrefabs
         HunterEnemy = Prefab("HunterEnemy", go => Enemy<EntityHunterEnemyController>(go, 2.5f, 1.3f));
         ObjectiveScore = Prefab("ObjectiveScore", go =>
         {
-            Build.Add<CompositeScoreEntryController>(go, "category", "Completion", "modifiedByDifficulty", true);
-            Build.Add<PlayerLifetimeScoreEntryController>(Build.Object("Lifetime", go.transform), "category", "Completion", "pointsPerSecond", 10f);
-            Build.Add<ConstantScoreEntryController>(Build.Object("Completed", go.transform), "category", "Completion", "pointsValue", 500);
+            Build.Add<CompositeScoreEntryController>(go, "category", "Completion");
+            Build.Add<PlayerLifetimeScoreEntryController>(Build.Object("Lifetime", go.transform), "category", "Completion", "pointsPerSecond", 10f, "modifiedByDifficulty", true);
+            Build.Add<ConstantScoreEntryController>(Build.Object("Completed", go.transform), "category", "Completion", "pointsValue", 500, "modifiedByDifficulty", true);
         });
         ObjectiveIcon = EngineHost.BuildPrefab(() =>
         {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Sums the entries found in child objects, excluding itself, and scales that sum by its own
-/// modifier.
+/// Sums the entries found in child objects, excluding itself. Its modifier is handed down to them,
+/// and each applies it when it is modified by difficulty.
 /// </summary>
 public class CompositeScoreEntryController : ScoreEntryController
 {
@@ -38,8 +38,8 @@ public class CompositeScoreEntryController : ScoreEntryController
 
         set
         {
-            // The modifier is pushed down to the children. With both levels modified, a value of 2
-            // scales child points twice, so 10 becomes 40.
+            // The modifier is pushed down to the children, which apply it once; the sum is not
+            // scaled again.
             base.DifficultyModifier = value;
 
             foreach (var entry in ChildEntryControllers) {
@@ -56,7 +56,7 @@ public class CompositeScoreEntryController : ScoreEntryController
             pointsValue += entry.GetPointsValue(scoreController);
         }
 
-        return Mathf.CeilToInt(pointsValue * DifficultyModifier);
+        return pointsValue;
     }
     #endregion
 }

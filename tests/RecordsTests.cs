@@ -77,17 +77,15 @@ public class RecordsTests
         Assert.Equal(expected, entry.GetPointsValue(null));
     }
 
-    [Theory]
-    [InlineData(true, 46)]
-    [InlineData(false, 23)]
-    public void CompositeEntry_SumsItsChildrenAndPushesTheModifierDownToThem(bool compositeModified, int expected)
+    [Fact]
+    public void CompositeEntry_SumsItsChildrenWhichApplyThePushedDownModifierOnce()
     {
         World.Clean();
-        var composite = RecordsWorld.Entry<CompositeScoreEntryController>("Completion", "modifiedByDifficulty", compositeModified);
+        var composite = RecordsWorld.Entry<CompositeScoreEntryController>("Completion", "modifiedByDifficulty", true);
         RecordsWorld.Entry<ConstantScoreEntryController>("Completion", "pointsValue", 10, "modifiedByDifficulty", true).transform.parent = composite.transform;
         RecordsWorld.Entry<ConstantScoreEntryController>("Completion", "pointsValue", 3).transform.parent = composite.transform;
         composite.DifficultyModifier = 2f;
-        Assert.Equal(expected, composite.GetPointsValue(null));
+        Assert.Equal(23, composite.GetPointsValue(null));
     }
 
     [Theory]
