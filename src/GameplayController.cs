@@ -183,8 +183,7 @@ public class GameplayController : MonoBehaviour
 
     private void SetupEnemySpawning(LevelConfiguration.DifficultySetting difficultySetting)
     {
-        EnemySpawnController enemySpawnController = GetComponentInChildren<EnemySpawnController>();
-        if (enemySpawnController != null)
+        foreach (EnemySpawnController enemySpawnController in GetComponentsInChildren<EnemySpawnController>())
         {
             enemySpawnController.RespawnTimeout = DecreaseByDifficulty(enemySpawnController.RespawnTimeout, difficultySetting);
             enemySpawnController.SpawnedEntity += HandleEnemySpawnControllerSpawnedEntity;

@@ -310,8 +310,9 @@ public class MainMenuController : MonoBehaviour
         menuTabBarController.HelpTabTappedEvent += HandleTabBarControllerHelpTabTappedEvent;
 
         tabBarGameObject = menuGameObject;
-        // Hidden until the title screen loads, so it does not cover the splash logos.
-        tabBarGameObject.SetActiveRecursively(false);
+        // Hidden while the splash shows, so it does not cover the splash logos; the title screen
+        // shows it again.
+        tabBarGameObject.SetActiveRecursively(!currentMenuName.Equals(SplashscreenMenuName));
         tabBarLoaded = true;
         ActivateTitlescreenMenuIfNeeded();
     }

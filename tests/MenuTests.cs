@@ -199,7 +199,6 @@ public class MenuTests
         var entry = new GameObject("Entry").AddComponent<ConstantScoreEntryController>();
         EngineHost.SetField(entry, "modifiedByDifficulty", true);
         World.Find<PlayerController>().Score.AddEntry(entry);
-        var enemy = World.Find<SightedEnemyController>();
         var values = new Dictionary<string, float>
         {
             { "up player respawn", World.Find<PlayerSpawnController>().RespawnTimeout },
@@ -208,16 +207,20 @@ public class MenuTests
             { "down kikko time", World.Find<KikkoController>().TimeAwarded },
             { "down grace interval", World.Find<GraceTimeBonusController>().GraceInterval },
             { "down super power", World.Find<SuperCapsController>().EmpowerDuration },
-            { "down enemy respawn", World.Find<EnemySpawnController>().RespawnTimeout },
-            { "up enemy detection", enemy.PlayerDetectionDistance },
             { "score modifier", entry.DifficultyModifier },
         };
         foreach (var spawner in EngineHost.SceneObjects.SelectMany(go => go.GetComponents(typeof(AllySpawnController)).Cast<AllySpawnController>()))
             values["up " + spawner.name + " respawn"] = spawner.RespawnTimeout;
-        foreach (var config in enemy.AgentConfigs)
+        foreach (var spawner in World.All<EnemySpawnController>())
+            values["down " + spawner.name + " respawn"] = spawner.RespawnTimeout;
+        foreach (var enemy in World.All<EnemyController>())
         {
-            values["up " + config.Key + " speed"] = config.Value.MaxSpeed;
-            values["up " + config.Key + " acceleration"] = config.Value.MaxAcceleration;
+            values["up " + enemy.name + " detection"] = enemy.PlayerDetectionDistance;
+            foreach (var config in enemy.AgentConfigs)
+            {
+                values["up " + enemy.name + " " + config.Key + " speed"] = config.Value.MaxSpeed;
+                values["up " + enemy.name + " " + config.Key + " acceleration"] = config.Value.MaxAcceleration;
+            }
         }
         return values;
     }
@@ -230,6 +233,8 @@ public class MenuTests
         Assert.Equal(1f, easyFactor);
         Assert.True(hardFactor > 1f);
         Assert.True(easy.Count > 12);
+        Assert.Contains("down HunterSpawn respawn", easy.Keys);
+        Assert.Contains("up HunterEnemy(Clone) detection", easy.Keys);
         var expected = easy.ToDictionary(kv => kv.Key, kv =>
             kv.Key.StartsWith("up ") ? kv.Value * hardFactor : kv.Key.StartsWith("down ") ? kv.Value / hardFactor
             : kv.Key == "target" ? Mathf.CeilToInt(kv.Value * hardFactor) : hardFactor);
@@ -239,6 +244,16 @@ public class MenuTests
     #endregion
 
     #region Rules
+    [Fact]
+    public void MainMenu_OpenedOnAnotherScreenThanTheSplashShowsTheTabBar()
+    {
+        World.ToTitle();
+        AppController.SharedAppController.LoadMainMenu(Levels);
+        World.Run("frames 5");
+        Assert.NotNull(GameObject.FindWithTag(Levels));
+        Assert.NotNull(GameObject.FindWithTag(TabBar));
+    }
+
     [Fact]
     public void MainMenu_SecondaryTabsShareOnePanAndLoadedScreensAreReused()
     {
