@@ -68,11 +68,12 @@ public class SocialNetworkingController : MonoBehaviour {
   }
 
   public void login() {
-    // Every call adds one more subscription of each handler, so repeated calls make each login
-    // event run the handlers again.
+    // Each handler is removed before it is added, so repeated calls keep one subscription each.
     FacebookAndroid.loginWithRequestedPermissions( new string[] { "publish_stream", "user_about_me", "email" } );
     
+		FacebookManager.loginSucceededEvent	-= internalFacebookLoginSucceeded;
 		FacebookManager.loginSucceededEvent	+= internalFacebookLoginSucceeded;
+		FacebookManager.loginFailedEvent -= internalFacebookLoginFailed;
 		FacebookManager.loginFailedEvent += internalFacebookLoginFailed;
   }
 
@@ -92,8 +93,7 @@ public class SocialNetworkingController : MonoBehaviour {
 
 
   /// <summary>
-  /// Only a null error counts as success. A graph error raises neither LoginSucceeded nor
-  /// LoginFailed.
+  /// Only a null error counts as success. A graph error raises LoginFailed with that error.
   /// </summary>
   private void graphUserDetailsCompletionHandler( string error, object result ) {
     if ( error == null ) {
@@ -112,6 +112,8 @@ public class SocialNetworkingController : MonoBehaviour {
       // Raised after the user fields are filled, whether the result was a list or a single table.
       if ( LoginSucceeded != null )
         LoginSucceeded();
+    } else if ( LoginFailed != null ) {
+      LoginFailed( error );
     }
   }
 

@@ -228,8 +228,9 @@ public class VictoryScreenController : MonoBehaviour
         else
         {
             SocialNetworkingController sncontroller = SocialNetworkingController.SharedController;
-            // The handler removes itself after success so repeated taps do not post the score
-            // twice.
+            // Removed before it is added, and it removes itself after success, so repeated taps
+            // do not post the score twice.
+            sncontroller.LoginSucceeded -= SocialNetworkingLoginSucceeded;
             sncontroller.LoginSucceeded += SocialNetworkingLoginSucceeded;
             sncontroller.login();
         }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -174,19 +175,27 @@ public class SocialTests
     }
 
     [Fact]
-    public void SignIn_WithoutAnAccountRaisesLoginFailedOnly()
+    public void SignIn_EachFailedTryOrUnreadableUserDetailsRaiseLoginFailedOnce()
     {
         var social = SocialNetworkingController.SharedController;
-        string error = null;
+        var errors = new List<string>();
         var succeeded = false;
-        social.LoginFailed += e => error = e;
+        social.LoginFailed += errors.Add;
         social.LoginSucceeded += () => succeeded = true;
         social.login();
-        Assert.True(World.Until(() => error != null, 30));
+        Assert.True(World.Until(() => errors.Count > 0, 30));
+        social.login();
         World.Until(() => false, 5);
+        Assert.Equal(2, errors.Count);
         Assert.False(succeeded);
         Assert.False(social.isSessionValid());
         Assert.Equal(string.Empty, social.FacebookId);
+
+        // The service's answer to the user-details request after a sign-in: an error.
+        typeof(SocialNetworkingController).GetMethod("graphUserDetailsCompletionHandler", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(social, new object[] { "session expired", null });
+        Assert.Equal("session expired", errors.Last());
+        Assert.False(succeeded);
     }
 
     [Fact]
