@@ -93,8 +93,9 @@ public class PlayerModelTouchCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void Update()
 	{
-		// Before any player has become active, nothing is drawn.
-		if (!IsTouchInputSelected() || playerController == null)
+		// Before any player has become active, or before the HUD has provided the arrows, nothing
+		// is drawn.
+		if (!IsTouchInputSelected() || playerController == null || TouchDirectionArrowIcons == null)
 		{
 			return;
 		}

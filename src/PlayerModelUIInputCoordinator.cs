@@ -53,8 +53,8 @@ public class PlayerModelUIInputCoordinator : PlayerModelCoordinator
 	{
 		get
 		{
-			// The map is built only once the up button exists, and it is never rebuilt, so buttons
-			// reassigned later by the HUD are not picked up if the map was already built.
+			// The map is built once the up button exists, and again after the HUD reassigns the
+			// buttons.
 			if (directionForInteractedComponent == null && upButtonComponent != null)
 			{
 				directionForInteractedComponent = new Dictionary<UIComponent, CharacterMotor.Direction>();
@@ -267,8 +267,10 @@ public class PlayerModelUIInputCoordinator : PlayerModelCoordinator
 			leftButtonComponent = hudController.LeftButtonComponent;
 			downButtonComponent = hudController.DownButtonComponent;
 			rightButtonComponent = hudController.RightButtonComponent;
-			// The handler is added on every HUD activation, so repeated notifications from the
-			// same HUD add it again and presses fire it more than once.
+			directionForInteractedComponent = null;
+			// Removed before it is added, so repeated notifications from the same HUD keep one
+			// subscription.
+			hudController.ControlPadInteracted -= HudControlPadInteracted;
 			hudController.ControlPadInteracted += HudControlPadInteracted;
 			
 			SetupGUIVisibility();

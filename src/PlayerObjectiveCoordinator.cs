@@ -139,6 +139,7 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 		
 		/* Unsubscribe from events. */
 		UnsubscribeFromGUINotifications();
+		EndObservingObjectiveIfNeeded();
     }
     
     #endregion
@@ -165,9 +166,9 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 	{
 		if (Objective != null)
 		{
-			// Only the status handler is removed; the completed and failed handlers added in
-			// BeginObservingObjectiveIfNeeded stay attached.
 			Objective.StatusUpdatedEvent -= ObjectiveStatusUpdated;
+			Objective.CompletedEvent -= ObjectiveCompleted;
+			Objective.FailedEvent -= ObjectiveFailed;
 		}
 	}
 

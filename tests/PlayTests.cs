@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Dir = CharacterMotor.Direction;
@@ -36,6 +37,24 @@ static class Play
 
     public static bool Is(EnemyController enemy, EnemyController.BrainStates state) { return enemy.Brain == enemy.Brains[state]; }
     public static bool Is(PlayerController player, PlayerController.BrainStates state) { return player.Brain == player.Brains[state]; }
+
+    /// <summary>Level1 whose HUD loads only once the player is active; the level first loads the given scene in its place.</summary>
+    public static PlayerController LevelWithLateHud(Control control, Action sceneBeforeTheHud)
+    {
+        World.Clean(boot: true);
+        EngineHost.Frames(2);
+        var hud = (Action)Delegate.CreateDelegate(typeof(Action), typeof(LevelScenes).GetMethod("BuildHud", BindingFlags.NonPublic | BindingFlags.Static));
+        EngineHost.RegisterScene("InGameHUD", sceneBeforeTheHud);
+        UserPreferencesContext.CurrentContext.ControlSetting = control;
+        UserPreferencesContext.CurrentContext.LevelName = "Level1";
+        AppController.SharedAppController.LoadLevel();
+        EngineHost.Frames(3);
+        Assert.NotNull(Player);
+        EngineHost.RegisterScene("InGameHUD", hud);
+        Application.LoadLevelAdditive("InGameHUD");
+        EngineHost.Frames(3);
+        return Player;
+    }
 
     public static void AssertAt(float x, float z, Component c)
     {
@@ -80,6 +99,17 @@ public class PlayTests
         Assert.True(player.transform.position.x < 6f);
     }
 
+    [Fact]
+    public void TouchArrowShowsOnceTheHudProvidesIt()
+    {
+        var player = Play.LevelWithLateHud(Control.Touch, () => { });
+        Assert.DoesNotContain("PlayerModelTouchCoordinator", World.Log.ToString());
+        World.Run("drag 240 160 140 160", "frames 5");
+        var arrows = World.Find<InGameHudController>().DirectionArrowIcons;
+        Assert.False(arrows.MainComponent.Hidden);
+        Assert.Equal((int)Dir.Left, Play.VisibleIndex(arrows));
+    }
+
     // Job 8: the HUD pad shows with the pad setting; a tap on a button steers, elsewhere on the pad it does not.
     [Theory]
     [InlineData(30, 80, Dir.Left)]
@@ -91,6 +121,20 @@ public class PlayTests
         Assert.False(hud.UpButtonComponent.ParentComponent.Hidden);
         World.Run("click " + x + " " + y, "frames 3");
         Assert.Equal(expected, player.Motor.CurrentDirection);
+    }
+
+    [Fact]
+    public void HudPadButtonsReplaceButtonsSetBeforeThePlayerSpawned()
+    {
+        var player = Play.LevelWithLateHud(Control.VirtualDpad, () =>
+        {
+            var coordinator = World.Find<PlayerModelUIInputCoordinator>();
+            var pad = Build.UI("Scene Pad", null, 1000f, 1000f, 100f, 100f);
+            foreach (var field in new[] { "upButtonComponent", "leftButtonComponent", "downButtonComponent", "rightButtonComponent" })
+                EngineHost.SetField(coordinator, field, Build.UI(field, pad, 1000f, 1000f, 10f, 10f));
+        });
+        World.Run("click 30 80", "frames 3");
+        Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
     }
 
     // Job 9: tilting steers by the screen orientation and shows the arrow icon.
@@ -297,6 +341,10 @@ public class PlayTests
     public void CollectingTheTargetWins()
     {
         var player = World.Level();
+        var coordinator = World.Find<PlayerObjectiveCoordinator>();
+        coordinator.Objective = coordinator.Objective;
+        var completions = 0;
+        player.Score.EntryAdded += (sender, args) => completions += args.ScoreEntryController.Category == "Completion" ? 1 : 0;
         var objective = World.Find<InGameHudController>().ObjectiveController;
         Assert.Equal(3, objective.TargetNumberOfItems);
         foreach (var kikko in World.All<KikkoController>().ToList())
@@ -307,6 +355,7 @@ public class PlayTests
         }
         Assert.Equal(3, World.All<EnumeratedComponentController>().Count(c => c.name.StartsWith("ObjectiveIcon") && Play.VisibleIndex(c) == 1));
         Assert.True(Play.Is(player, PlayerController.BrainStates.Winning));
+        Assert.Equal(1, completions);
         Assert.True(player.VictoryStateGameObject.active);
         Assert.Equal(0f, player.Lifetimer.TimeScale);
         Assert.DoesNotContain("VictoryScreen", EngineHost.LoadedScenes);
