@@ -58,8 +58,8 @@ public class StaticMeshCombiner : MonoBehaviour
             renderer.lightmapTilingOffset = new Vector4( 1.0f, 1.0f, 0.0f, 0.0f );
         }
 
-        // GetComponentsInChildren includes this object's own MeshFilter, so its mesh can be merged
-        // too if it passes the filter.
+        // GetComponentsInChildren includes this object's own MeshFilter, which the filter below
+        // skips, so the combiner never merges or destroys itself.
         MeshFilter[] meshFilters = GetComponentsInChildren<MeshFilter>();
         List<CombineInstance> combineInstances = new List<CombineInstance>();
 
@@ -76,13 +76,19 @@ public class StaticMeshCombiner : MonoBehaviour
 
         meshFilter.mesh = CombinedMesh( combineInstances.ToArray() );
         transform.position = transform.position;
+
+        foreach ( CombineInstance instance in combineInstances )
+        {
+            Destroy( instance.mesh );
+        }
     }
 
     private void AddMeshFilterToCombineIfNeeded( MeshFilter meshFilter, List<CombineInstance> combineInstances )
     {
         // Only static objects sharing the same material, and the same lightmap when one is set,
         // are merged.
-        if ( !meshFilter.gameObject.isStatic ||
+        if ( meshFilter.gameObject == gameObject ||
+            !meshFilter.gameObject.isStatic ||
             meshFilter.renderer.sharedMaterial != Material ||
             ( meshFilter.renderer.lightmapIndex != LightmapIndex && LightmapIndex != NoLightmap ) )
         {
@@ -92,6 +98,12 @@ public class StaticMeshCombiner : MonoBehaviour
         CombineInstance instance = new CombineInstance();
         // A copy is combined so flipping triangles never alters the shared source mesh asset.
         instance.mesh = Instantiate( meshFilter.sharedMesh ) as Mesh;
+        // The combined mesh uses identity tiling, so the child's own atlas tiling and offset are
+        // baked into its lightmap coordinates.
+        if ( LightmapIndex != NoLightmap )
+        {
+            ConvertLightmapCoordinates( instance.mesh, meshFilter.renderer.lightmapTilingOffset );
+        }
         // Brings the child's vertices into this object's local space so the merged mesh appears
         // where the children were.
         instance.transform = transform.worldToLocalMatrix * meshFilter.transform.localToWorldMatrix;
