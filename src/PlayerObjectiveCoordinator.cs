@@ -107,7 +107,8 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 	{
 		base.Start();
 		
-		/* Observe events from the objective. */
+		/* Observe events from the objective, once even if it was set before. */
+		EndObservingObjectiveIfNeeded();
 		BeginObservingObjectiveIfNeeded();
 	}
 	

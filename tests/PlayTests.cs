@@ -340,9 +340,11 @@ public class PlayTests
     [Fact]
     public void CollectingTheTargetWins()
     {
-        var player = World.Level();
-        var coordinator = World.Find<PlayerObjectiveCoordinator>();
-        coordinator.Objective = coordinator.Objective;
+        var player = Play.LevelWithLateHud(Control.Touch, () =>
+        {
+            var coordinator = World.Find<PlayerObjectiveCoordinator>();
+            coordinator.Objective = coordinator.Objective;
+        });
         var completions = 0;
         player.Score.EntryAdded += (sender, args) => completions += args.ScoreEntryController.Category == "Completion" ? 1 : 0;
         var objective = World.Find<InGameHudController>().ObjectiveController;
