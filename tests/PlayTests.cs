@@ -337,14 +337,16 @@ public class PlayTests
     }
 
     // Job 17: collecting the target number of items wins: HUD icons fill, the victory animation, then the victory screen.
-    [Fact]
-    public void CollectingTheTargetWins()
+    // The objective set again, after the level started or before (in a scene loaded ahead of a late HUD), completes once.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CollectingTheTargetWins(bool objectiveSetBeforeStart)
     {
-        var player = Play.LevelWithLateHud(Control.Touch, () =>
-        {
-            var coordinator = World.Find<PlayerObjectiveCoordinator>();
-            coordinator.Objective = coordinator.Objective;
-        });
+        Action setObjectiveAgain = () => World.Find<PlayerObjectiveCoordinator>().Objective = World.Find<PlayerObjectiveCoordinator>().Objective;
+        var player = objectiveSetBeforeStart ? Play.LevelWithLateHud(Control.Touch, setObjectiveAgain) : World.Level();
+        if (!objectiveSetBeforeStart)
+            setObjectiveAgain();
         var completions = 0;
         player.Score.EntryAdded += (sender, args) => completions += args.ScoreEntryController.Category == "Completion" ? 1 : 0;
         var objective = World.Find<InGameHudController>().ObjectiveController;
