@@ -54,7 +54,7 @@ public class GameplayController : MonoBehaviour
         SetupGameplayControllers(UserPreferencesContext.CurrentContext.LevelDifficultySetting);        
         SubscribeToGUINotifications();
         Application.LoadLevelAdditive("InGameHUD");
-        SoundEngine.DefaultEngine.PlayMusic("MusicPlayingTheme", false);
+        SoundEngine.DefaultEngine.PlayMusic(SoundEngine.MusicPlaying, false);
     }
 
     // Called automatically by Unity just as the game object is being deactivated. This
@@ -221,15 +221,15 @@ public class GameplayController : MonoBehaviour
     // controller.
     public void SubscribeToGUINotifications()
     {
-        NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
-        NotificationCenter.DefaultCenter.AddSubscriber("VictoryScreenControllerStarted", this, "VictoryScreenStarted");
+        NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
+        NotificationCenter.DefaultCenter.AddSubscriber(VictoryScreenController.StartedNotification, this, "VictoryScreenStarted");
     }
     
     // Unsubscribes itself from receiving Notification callbacks from the level controller.
     public void UnsubscribeFromGUINotifications()
     {
-        NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
-        NotificationCenter.DefaultCenter.RemoveSubscriber("VictoryScreenControllerStarted", this, "VictoryScreenStarted");
+        NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
+        NotificationCenter.DefaultCenter.RemoveSubscriber(VictoryScreenController.StartedNotification, this, "VictoryScreenStarted");
     }    
     
     // A Notification callback that's called when the in-game hud GUI scene has been activated.
@@ -273,7 +273,7 @@ public class GameplayController : MonoBehaviour
     private void LoadMainMenu()
     {
         Time.timeScale = 1.0f;
-        AppController.SharedAppController.LoadMainMenu("Titlescreen");
+        AppController.SharedAppController.LoadMainMenu(MainMenuController.TitlescreenMenuName);
     }
     
     // A Notification callback that's called when the victory screen GUI scene has been activated.

@@ -91,7 +91,7 @@ public class LeaderboardController : MonoBehaviour
     {
         string baseUrl = "http://www.leaderboard.example/Capsman.asmx/GetUserScore" +
                          "?user_id=" + UserPreferencesContext.CurrentContext.LeaderboardUserId +
-                         "&name=CapsmanOverall";
+                         "&name=" + OverallLeaderboardName;
 
         WWW userScoreGetRequest = new WWW(baseUrl);
         yield return userScoreGetRequest;
@@ -129,7 +129,7 @@ public class LeaderboardController : MonoBehaviour
     private IEnumerator RequestUserScoreListCoroutine(int firstPosition, int numberOfResults, UserScoreListRequestDelegate successDelegate, ConnectionDelegate failureDelegate)
     {
         string baseUrl = "http://www.leaderboard.example/Capsman.asmx/GetRanking" +
-            "?name=CapsmanOverall" +
+            "?name=" + OverallLeaderboardName +
             "&range_start=" + firstPosition + 
             "&range_count=" + numberOfResults;
 

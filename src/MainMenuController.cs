@@ -152,7 +152,7 @@ public class MainMenuController : MonoBehaviour
         }
         if(currentMenuName == TitlescreenMenuName)
         {
-            SoundEngine.DefaultEngine.PlayMusic("MusicMainTheme", false);
+            SoundEngine.DefaultEngine.PlayMusic(SoundEngine.MusicMenu, false);
         }
     }
 

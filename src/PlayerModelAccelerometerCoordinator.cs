@@ -364,7 +364,7 @@ public class PlayerModelAccelerometerCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 	
 	/// <summary>
@@ -372,7 +372,7 @@ public class PlayerModelAccelerometerCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 
 	/// <summary>

@@ -140,7 +140,7 @@ public class PlayerModelTouchCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 	
 	/// <summary>
@@ -148,7 +148,7 @@ public class PlayerModelTouchCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 
 	/// <summary>

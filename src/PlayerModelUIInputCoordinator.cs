@@ -240,7 +240,7 @@ public class PlayerModelUIInputCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 	
 	/// <summary>
@@ -248,7 +248,7 @@ public class PlayerModelUIInputCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 
 	/// <summary>

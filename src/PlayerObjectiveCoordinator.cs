@@ -280,7 +280,7 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 	
 	/// <summary>
@@ -307,7 +307,7 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 
 	#endregion

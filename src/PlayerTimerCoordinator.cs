@@ -148,7 +148,7 @@ public class PlayerTimerCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.AddSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 	
 	/// <summary>
@@ -156,7 +156,7 @@ public class PlayerTimerCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("InGameHudControllerBecameActive", this, "InGameHudBecameActive");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(InGameHudController.BecameActiveNotification, this, "InGameHudBecameActive");
 	}
 
 	/// <summary>

@@ -87,7 +87,7 @@ public class PlayersScoreCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void SubscribeToGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.AddSubscriber("VictoryScreenControllerStarted", this, "VictoryScreenStarted");
+		NotificationCenter.DefaultCenter.AddSubscriber(VictoryScreenController.StartedNotification, this, "VictoryScreenStarted");
 	}
 	
 	/// <summary>
@@ -95,7 +95,7 @@ public class PlayersScoreCoordinator : PlayerModelCoordinator
 	/// </summary>
 	public void UnsubscribeFromGUINotifications()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber("VictoryScreenControllerStarted", this, "VictoryScreenStarted");
+		NotificationCenter.DefaultCenter.RemoveSubscriber(VictoryScreenController.StartedNotification, this, "VictoryScreenStarted");
 	}
 
 	#endregion

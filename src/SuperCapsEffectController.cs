@@ -7,7 +7,7 @@ public class SuperCapsEffectController : AllyEffectController
 		base.BecameShown (playerController);
 
 		// The effect lives for as long as the super power lasts.
-		NotificationCenter.DefaultCenter.AddSubscriber ("PlayerControllerDidEndSuperPower",
+		NotificationCenter.DefaultCenter.AddSubscriber (PlayerController.PlayerControllerDidEndSuperPowerNotification,
 		                                                this,
 		                                                "PlayerControllerSuperPowerFinished");
 	}
@@ -23,7 +23,7 @@ public class SuperCapsEffectController : AllyEffectController
 	/// </summary>
 	public override void OnDestroy ()
 	{
-		NotificationCenter.DefaultCenter.RemoveSubscriber ("PlayerControllerDidEndSuperPower",
+		NotificationCenter.DefaultCenter.RemoveSubscriber (PlayerController.PlayerControllerDidEndSuperPowerNotification,
 		                                                   this,
 		                                                   "PlayerControllerSuperPowerFinished");
 
