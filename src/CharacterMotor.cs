@@ -230,11 +230,11 @@ public class CharacterMotor : MonoBehaviour
 	/// </summary>
 	public Direction InvertDirection (Direction direction)
 	{
-		Direction unknown = Direction.None;
-		if (!OppositeDirections.TryGetValue (direction, out unknown)) {
-			unknown = Direction.None;
+		Direction oppositeDirection = Direction.None;
+		if (!OppositeDirections.TryGetValue (direction, out oppositeDirection)) {
+			oppositeDirection = Direction.None;
 		}
-		return unknown;
+		return oppositeDirection;
 	}
 	
 	void ChangeDirection ()

@@ -109,11 +109,11 @@ public class GameplayController : MonoBehaviour
 
     void HandlePlayerControllerScoreEntryAdded(object sender, ScoreEventArgs args)
     {
-        int selectedDYfficultyIndex = (int) UserPreferencesContext.CurrentContext.LevelDifficultySetting;
-        if (selectedDYfficultyIndex >= difficultyFactors.Length)
+        int selectedDifficultyIndex = (int) UserPreferencesContext.CurrentContext.LevelDifficultySetting;
+        if (selectedDifficultyIndex >= difficultyFactors.Length)
             return;
         
-        args.ScoreEntryController.DifficultyModifier = difficultyFactors[selectedDYfficultyIndex];
+        args.ScoreEntryController.DifficultyModifier = difficultyFactors[selectedDifficultyIndex];
     }
 
     private float IncreaseByDifficulty(float value, LevelConfiguration.DifficultySetting difficultySetting)

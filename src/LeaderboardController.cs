@@ -149,8 +149,8 @@ public class LeaderboardController : MonoBehaviour
 
         if (successDelegate != null)
         {
-            string userScoreRequestXml = userScoresListRequest.text;
-            LeaderboardEntryListXmlParser entriesXmlParser = new LeaderboardEntryListXmlParser(userScoreRequestXml);
+            string userScoresListRequestXml = userScoresListRequest.text;
+            LeaderboardEntryListXmlParser entriesXmlParser = new LeaderboardEntryListXmlParser(userScoresListRequestXml);
             successDelegate(this, entriesXmlParser.Entries, entriesXmlParser.TotalNumberOfEntries);
         }
     }

@@ -69,13 +69,12 @@ public class ScoreController : MonoBehaviour
     public int PointsTotalForCategory(string category)
     {
         var total = 0;
-        // Despite its name, isUncategorized is true when filtering by a real category. Null or
-        // "Uncategorized" totals every entry.
-        var isUncategorized = (category != null && !category.Equals(UncategorizedName)) ? true : false;
+        // Null or "Uncategorized" totals every entry.
+        var filtersByCategory = category != null && !category.Equals(UncategorizedName);
 
         foreach (var entry in entries) {
             // Entries whose category is null throw here when a filter is applied.
-            if (isUncategorized == true && !entry.Category.Equals(category)) {
+            if (filtersByCategory && !entry.Category.Equals(category)) {
                 continue;
             }
 

@@ -32,8 +32,8 @@ public class SocialNetworkingController : MonoBehaviour {
       
       GameObject fbGameObject = GameObject.FindWithTag( FacebookManagerTag );
       if ( fbGameObject == null ) {
-        GameObject prefab2 = Resources.Load( FacebookPrefabPath ) as GameObject;
-        fbGameObject = Instantiate( prefab2 ) as GameObject;
+        GameObject facebookPrefab = Resources.Load( FacebookPrefabPath ) as GameObject;
+        fbGameObject = Instantiate( facebookPrefab ) as GameObject;
       }
 
 

@@ -537,17 +537,17 @@ public class UIComponent : MonoBehaviour
     {
         SetOriginalSizeIfNeeded();
 
-        var horizontalSizeDelta = new Vector2(HorizontalScaleFactor(sizeDelta.x), VerticalScaleFactor(sizeDelta.y));
+        var appliedSizeDelta = new Vector2(HorizontalScaleFactor(sizeDelta.x), VerticalScaleFactor(sizeDelta.y));
         var oldSize = new Vector2(BoxCollider.size.x, BoxCollider.size.y);
 
-        BoxCollider.size = Vector3.Scale(BoxCollider.size, new Vector3(horizontalSizeDelta.x, horizontalSizeDelta.y, 1.0f));
+        BoxCollider.size = Vector3.Scale(BoxCollider.size, new Vector3(appliedSizeDelta.x, appliedSizeDelta.y, 1.0f));
 
         AutoresizeMargins(sizeDelta);
 
         SetContentScale(ContentScale());
         SetContentAnchor();
 
-        AutoresizeChildComponents(horizontalSizeDelta);
+        AutoresizeChildComponents(appliedSizeDelta);
 
         CallAutoresizeDelegateIfNeeded(oldSize);
     }

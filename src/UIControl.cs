@@ -186,7 +186,7 @@ public class UIControl : MonoBehaviour
         }
 
         bool inside = IsMouseInsideComponent(mouseState);
-        ControlEventHandler handler = OnMouseMovedEventInside(inside);
+        ControlEventHandler handler = MouseMovedEventHandler(inside);
         
         if(handler == null)
         {
@@ -210,7 +210,7 @@ public class UIControl : MonoBehaviour
         return ParentControl.DidCancelMouseState(mouseState);
     }
     
-    ControlEventHandler OnMouseMovedEventInside(bool inside)
+    ControlEventHandler MouseMovedEventHandler(bool inside)
     {
         return inside ? ControlEventHandlers[State.MouseMovedInside] : ControlEventHandlers[State.MouseMovedOutside];
     }
@@ -230,7 +230,7 @@ public class UIControl : MonoBehaviour
         }
         
         bool inside = IsMouseInsideComponent(mouseState);
-        ControlEventHandler handler = OnMouseUpEventInside(inside);
+        ControlEventHandler handler = MouseUpEventHandler(inside);
 
         if(handler == null)
         {
@@ -240,7 +240,7 @@ public class UIControl : MonoBehaviour
         handler(this, new UIMouseStateEventArgs(this, mouseState));
     }
     
-    ControlEventHandler OnMouseUpEventInside(bool inside)
+    ControlEventHandler MouseUpEventHandler(bool inside)
     {
         return inside ? ControlEventHandlers[State.MouseUpInside] : ControlEventHandlers[State.MouseUpOutside];
     }
@@ -297,9 +297,9 @@ public class UIControl : MonoBehaviour
         mouseState.TrackerControl = this;
         // Relies on Phase values being declared in order, with Down before Moved and the other
         // in-drag phases.
-        for(UIMouseState.Phase i = UIMouseState.Phase.Down; i < origPhase; ++i)
+        for(UIMouseState.Phase phase = UIMouseState.Phase.Down; phase < origPhase; ++phase)
         {
-            mouseState.CurrentPhase = i;
+            mouseState.CurrentPhase = phase;
             mouseState.Dispatch();
         }
 

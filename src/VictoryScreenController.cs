@@ -166,7 +166,7 @@ public class VictoryScreenController : MonoBehaviour
         nextScoreComponentAnimationKeyframe += scoreComponentAnimationDelay;
 
         // The last line waits twice as long: with a delay of 0.5 and 4 lines, lines show at 0.5,
-        // 1.0, 2.0 and 2.5 seconds.
+        // 1.0, 1.5 and 2.5 seconds.
         if (scoreComponentAnimationIndex == scoreComponents.Count - 1)
         {
             nextScoreComponentAnimationKeyframe += scoreComponentAnimationDelay;
@@ -245,13 +245,11 @@ public class VictoryScreenController : MonoBehaviour
 
     private void socialPostScore()
     {
-        string captionText = LocaleCoordinator.SharedCoordinator.GetLocalizedString("FacebookAttachmentName");
-        string bodyText = String.Empty;
-        string urlText = String.Empty;
-        urlText = "http://play.google.com/store/apps/details?id=it.syvitia.capsmanhd";
+        string nameText = LocaleCoordinator.SharedCoordinator.GetLocalizedString("FacebookAttachmentName");
+        string linkText = "http://play.google.com/store/apps/details?id=it.syvitia.capsmanhd";
         // The localized caption is a format string with the total score as argument 0.
-        bodyText = String.Format(LocaleCoordinator.SharedCoordinator.GetLocalizedString("FacebookAttachmentCaptionAndroid"), LevelTotalScore);
-        SocialNetworkingController.SharedController.postMessage(captionText, bodyText, urlText);
+        string captionText = String.Format(LocaleCoordinator.SharedCoordinator.GetLocalizedString("FacebookAttachmentCaptionAndroid"), LevelTotalScore);
+        SocialNetworkingController.SharedController.postMessage(nameText, captionText, linkText);
     }
     #endregion
 }
