@@ -79,10 +79,8 @@ public class PlayerObjectiveCoordinator : PlayerModelCoordinator
 			}
 			
 			/* Obtain component that has the score representation. */
-			ScoreEntryController objectiveCompletedScoreController = objectiveCompletedScoreObject.GetComponent<ScoreEntryController>();
-			
 			// This is null if the prefab root has no ScoreEntryController.
-			return objectiveCompletedScoreController;
+			return objectiveCompletedScoreObject.GetComponent<ScoreEntryController>();
 		}
 	}
 	

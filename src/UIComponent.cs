@@ -79,14 +79,14 @@ public class UIComponent : MonoBehaviour
                 contentScaleDelegates[ContentModes.Stretch] = StretchedContentScale;
                 contentScaleDelegates[ContentModes.Fill] = FilledContentScale;
                 contentScaleDelegates[ContentModes.Fit] = FittingContentScale;
-                contentScaleDelegates[ContentModes.FirstAnchored] = FittingContentScale;
+                contentScaleDelegates[ContentModes.Left] = FittingContentScale;
                 contentScaleDelegates[ContentModes.TopLeft] = FittingContentScale;
                 contentScaleDelegates[ContentModes.Top] = FittingContentScale;
                 contentScaleDelegates[ContentModes.TopRight] = FittingContentScale;
                 contentScaleDelegates[ContentModes.Right] = FittingContentScale;
                 contentScaleDelegates[ContentModes.BottomRight] = FittingContentScale;
                 contentScaleDelegates[ContentModes.Bottom] = FittingContentScale;
-                contentScaleDelegates[ContentModes.LastAnchored] = FittingContentScale;
+                contentScaleDelegates[ContentModes.BottomLeft] = FittingContentScale;
             }
             return contentScaleDelegates;
         }
@@ -413,7 +413,7 @@ public class UIComponent : MonoBehaviour
             return;
         }
 
-        var screenAspectRatio = (float)Screen.width / (float)Screen.height;
+        var screenAspectRatio = (float)Screen.width / Screen.height;
         if (screenAspectRatio == lastResizeScreenAspectRatio)
         {
             return;
@@ -427,8 +427,7 @@ public class UIComponent : MonoBehaviour
             return;
         }
         
-        var autoresizeDelta = AutoresizeDelta(screenAspectRatio, componentAspectRatio);
-        Autoresize(autoresizeDelta);
+        Autoresize(AutoresizeDelta(screenAspectRatio, componentAspectRatio));
     }
 
     /// <summary>

@@ -27,14 +27,14 @@ public class UIContentController : MonoBehaviour
             if (positionForAnchoringDelegates == null)
             {
                 positionForAnchoringDelegates = new Dictionary<UIComponent.ContentModes, PositionForAnchoringDelegate>();
-                positionForAnchoringDelegates[UIComponent.ContentModes.FirstAnchored] = PositionForAnchoringLeft;
+                positionForAnchoringDelegates[UIComponent.ContentModes.Left] = PositionForAnchoringLeft;
                 positionForAnchoringDelegates[UIComponent.ContentModes.TopLeft] = PositionForAnchoringTopLeft;
                 positionForAnchoringDelegates[UIComponent.ContentModes.Top] = PositionForAnchoringTop;
                 positionForAnchoringDelegates[UIComponent.ContentModes.TopRight] = PositionForAnchoringTopRight;
                 positionForAnchoringDelegates[UIComponent.ContentModes.Right] = PositionForAnchoringRight;
                 positionForAnchoringDelegates[UIComponent.ContentModes.BottomRight] = PositionForAnchoringBottomRight;
                 positionForAnchoringDelegates[UIComponent.ContentModes.Bottom] = PositionForAnchoringBottom;
-                positionForAnchoringDelegates[UIComponent.ContentModes.LastAnchored] = PositionForAnchoringBottomLeft;
+                positionForAnchoringDelegates[UIComponent.ContentModes.BottomLeft] = PositionForAnchoringBottomLeft;
             }
             return positionForAnchoringDelegates;
         }
@@ -59,8 +59,7 @@ public class UIContentController : MonoBehaviour
     private Vector2 UISize { get { return new Vector2(BoxCollider.size.x * transform.localScale.x, BoxCollider.size.y * transform.localScale.y); } }
 
     /// <summary>
-    /// Modes without an entry leave localPosition unchanged; the keys FirstAnchored and
-    /// LastAnchored are the Left and BottomLeft modes.
+    /// Modes without an entry leave localPosition unchanged.
     /// </summary>
     public void SetAnchorInComponent(UIComponent component)
     {
