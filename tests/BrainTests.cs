@@ -1,4 +1,4 @@
-// Rules jobs 6-19 rest on: player and enemy brain transitions, pointer dead zone and angle bands, tilt per screen
+// Rules that playing a level rests on: player and enemy brain transitions, pointer dead zone and angle bands, tilt per screen
 // orientation, the kikko turning rule, kikko spawn nodes and hunted prey; driven on the example level's own objects.
 using System.Linq;
 using UnityEngine;

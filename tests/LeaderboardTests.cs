@@ -1,4 +1,4 @@
-// Jobs 23-24: the leaderboard (LeaderboardController against the server stand-in, its XML/JSON parsers) and social sign-in.
+// The leaderboard (LeaderboardController against the server stand-in, its XML/JSON parsers) and social sign-in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ public class LeaderboardTests : IDisposable
     }
 
     [Fact]
-    public void LeaderboardJob_LevelEndPostsTheConnectedUsersOverallScore()
+    public void Leaderboard_LevelEndPostsTheConnectedUsersOverallScore()
     {
         World.Level();
         Connect("ann-1", "Ann");
@@ -155,7 +155,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void SocialJob_SignInFetchesTheUserDetailsThenPostsAMessage()
+    public void Social_SignInFetchesTheUserDetailsThenPostsAMessage()
     {
         Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", "42,Ann Lee,ann");
         var social = SocialNetworkingController.SharedController;

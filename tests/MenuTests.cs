@@ -1,4 +1,4 @@
-// Jobs 1-5: launch, menu navigation, options, level selection and play, difficulty; through the example's scenes.
+// Launch, menu navigation, options, level selection and play, difficulty; through the example's scenes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,9 +37,9 @@ public class MenuTests
     const string Title = MainMenuController.TitlescreenMenuName, Options = MainMenuController.OptionsMenuName,
         Levels = MainMenuController.LevelSelectionScreenName, TabBar = MainMenuController.MenuTabBarName;
 
-    #region Jobs
+    #region Launch, menus and levels
     [Fact]
-    public void LaunchJob_SplashLogosPlayInTurnThenTitleShowsWithTabBarLocalizedTextsAndMusic()
+    public void Launch_SplashLogosPlayInTurnThenTitleShowsWithTabBarLocalizedTextsAndMusic()
     {
         World.Clean(boot: true);
         Assert.True(World.Until(() => GameObject.FindWithTag(MainMenuController.SplashscreenMenuName) != null, 10));
@@ -69,7 +69,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void LaunchJob_AKeySkipsTheSplashLogos()
+    public void Launch_AKeySkipsTheSplashLogos()
     {
         World.Clean(boot: true);
         World.Run("frames 3", "key Space", "frames 2");
@@ -79,7 +79,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void NavigationJob_TabsSwitchScreensRetapDoesNothingEscapeGoesHomeThenQuits()
+    public void Navigation_TabsSwitchScreensRetapDoesNothingEscapeGoesHomeThenQuits()
     {
         World.ToTitle();
         World.Since();
@@ -109,7 +109,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void OptionsJob_TogglesMuteAndShowIconsCyclesShowTheirSetting()
+    public void Options_TogglesMuteAndShowIconsCyclesShowTheirSetting()
     {
         World.ToTitle();
         Menu.TapTab("Options");
@@ -144,7 +144,7 @@ public class MenuTests
     [InlineData("pause", true)]
     [InlineData("quit", true)]
     [InlineData("resume", false)]
-    public void OptionsJob_PreferencesSavedOnPauseOrQuitAreReadBackOnTheNextStart(string trigger, bool saved)
+    public void Options_PreferencesSavedOnPauseOrQuitAreReadBackOnTheNextStart(string trigger, bool saved)
     {
         World.ToTitle();
         Menu.TapTab("Options");
@@ -168,7 +168,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void LevelJob_LevelScreenShowsLevelBestScoreAndSettingsAndPlayLoadsTheLevelWithHudAndMusic()
+    public void Level_LevelScreenShowsLevelBestScoreAndSettingsAndPlayLoadsTheLevelWithHudAndMusic()
     {
         World.ToTitle();
         UserPreferencesContext.CurrentContext.LevelDifficultySetting = LevelConfiguration.DifficultySetting.Hard;
@@ -226,7 +226,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void DifficultyJob_LevelControllersAreScaledByTheDifficultyFactor()
+    public void Difficulty_LevelControllersAreScaledByTheDifficultyFactor()
     {
         var easy = LevelValues(LevelConfiguration.DifficultySetting.Easy, out var easyFactor);
         var hard = LevelValues(LevelConfiguration.DifficultySetting.Hard, out var hardFactor);

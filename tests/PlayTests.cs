@@ -1,4 +1,4 @@
-// Jobs 6-19: playing a level of the example, from typed commands and frames on the engine stand-in.
+// Playing a level of the example, from typed commands and frames on the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,7 +65,7 @@ static class Play
 
 public class PlayTests
 {
-    // Job 6: the grid motor keeps a turn pending until the corridor opens, then stops at the wall.
+    // The grid motor keeps a turn pending until the corridor opens, then stops at the wall.
     [Fact]
     public void MotorMovesAlongCorridorsTurnsWhereFreeAndStopsAtWalls()
     {
@@ -87,7 +87,7 @@ public class PlayTests
         Play.AssertAt(5f, 7f, motor);
     }
 
-    // Job 7: a mouse drag past the dead zone steers (desktop); a short one does not.
+    // A mouse drag past the dead zone steers (desktop); a short one does not.
     [Fact]
     public void MouseDragSteersPastTheDeadZone()
     {
@@ -110,7 +110,7 @@ public class PlayTests
         Assert.Equal((int)Dir.Left, Play.VisibleIndex(arrows));
     }
 
-    // Job 8: the HUD pad shows with the pad setting; a tap on a button steers, elsewhere on the pad it does not.
+    // The HUD pad shows with the pad setting; a tap on a button steers, elsewhere on the pad it does not.
     [Theory]
     [InlineData(30, 80, Dir.Left)]
     [InlineData(20, 30, Dir.None)]
@@ -137,7 +137,7 @@ public class PlayTests
         Assert.Equal(Dir.Left, player.Motor.CurrentDirection);
     }
 
-    // Job 9: tilting steers by the screen orientation and shows the arrow icon.
+    // Tilting steers by the screen orientation and shows the arrow icon.
     [Fact]
     public void TiltSteersAndShowsTheArrow()
     {
@@ -151,7 +151,7 @@ public class PlayTests
         Assert.Equal((int)Dir.Left, Play.VisibleIndex(hud.DirectionArrowIcons));
     }
 
-    // Job 10: keys steer a player whose caller installed the key coordinator.
+    // Keys steer a player whose caller installed the key coordinator.
     [Fact]
     public void KeysSteerWithTheKeyCoordinator()
     {
@@ -165,7 +165,7 @@ public class PlayTests
         Assert.Contains(Dir.Up, new[] { player.Motor.CurrentDirection, player.Motor.DesiredDirection });
     }
 
-    // Job 11: an enemy catching a kikko kills it; collecting one awards time at once, item and score when the animation
+    // An enemy catching a kikko kills it; collecting one awards time at once, item and score when the animation
     // ends; a kikko turns at a wall by its rule; the first one gone respawns at a free node after the timeout.
     [Fact]
     public void KikkosGetCaughtCollectedTurnAndRespawn()
@@ -213,7 +213,7 @@ public class PlayTests
         }
     }
 
-    // Job 12: the grace bonus freezes the lifetime for its interval, then the lifetime runs again.
+    // The grace bonus freezes the lifetime for its interval, then the lifetime runs again.
     [Fact]
     public void GraceBonusFreezesTheLifetime()
     {
@@ -230,7 +230,7 @@ public class PlayTests
         Assert.True(player.Lifetimer.Time < frozen - 0.5f);
     }
 
-    // Job 13: super caps empower the player (intangible, effect shown), enemies flee and die on contact;
+    // Super caps empower the player (intangible, effect shown), enemies flee and die on contact;
     // at the end the enemies idle and the effect goes; the dead enemy respawns.
     [Fact]
     public void SuperPowerMakesEnemiesFleeAndDie()
@@ -262,7 +262,7 @@ public class PlayTests
         Assert.True(sighted.gameObject.active);
     }
 
-    // Job 14: an enemy spawns, idles, wanders to flee points, chases a player in range and gives up out of range;
+    // An enemy spawns, idles, wanders to flee points, chases a player in range and gives up out of range;
     // a hunter chases one of the level's first kikkos.
     [Fact]
     public void EnemySpawnsWandersChasesAndGivesUp()
@@ -298,7 +298,7 @@ public class PlayTests
         Assert.Equal(k.transform, hunter.ChasedTransform);
     }
 
-    // Job 15: an enemy kills a tangible player; after the dying animation and the timeout it respawns intangible.
+    // An enemy kills a tangible player; after the dying animation and the timeout it respawns intangible.
     [Fact]
     public void PlayerDiesAndRespawnsIntangible()
     {
@@ -322,7 +322,7 @@ public class PlayTests
         Assert.True(player.IsIntangible());
     }
 
-    // Job 16: a teleporter sends the player to its linked one, heading its suggested way, without bouncing back.
+    // A teleporter sends the player to its linked one, heading its suggested way, without bouncing back.
     [Fact]
     public void TeleporterSendsThePlayerToItsLinkedOne()
     {
@@ -336,7 +336,7 @@ public class PlayTests
         Assert.InRange(player.transform.position.x, 10f, 11.5f);
     }
 
-    // Job 17: collecting the target number of items wins: HUD icons fill, the victory animation, then the victory screen.
+    // Collecting the target number of items wins: HUD icons fill, the victory animation, then the victory screen.
     // The objective set again, after the level started or before (in a scene loaded ahead of a late HUD), completes once.
     [Theory]
     [InlineData(false)]
@@ -368,7 +368,7 @@ public class PlayTests
         Assert.Contains("[sound] LevelCompleted", World.Log.ToString());
     }
 
-    // Job 17: the lifetime running out loses: the gauge follows the lifetime, the defeat animation, then the failure screen.
+    // The lifetime running out loses: the gauge follows the lifetime, the defeat animation, then the failure screen.
     [Fact]
     public void LifetimeRunningOutLoses()
     {
@@ -387,7 +387,7 @@ public class PlayTests
         Assert.Contains("[sound] GameOver", World.Log.ToString());
     }
 
-    // Job 18: pause and resume by the button, Escape and application pause: time stops, the pause menu shows,
+    // Pause and resume by the button, Escape and application pause: time stops, the pause menu shows,
     // the player's events are unhooked; the application pause saves the preferences.
     [Theory]
     [InlineData("click 450 290", "click 240 250")]
@@ -419,7 +419,7 @@ public class PlayTests
         Assert.True(player.transform.position.x < x);
     }
 
-    // Job 18: home asks for confirmation, then returns to the title screen.
+    // Home asks for confirmation, then returns to the title screen.
     [Fact]
     public void HomeAsksForConfirmationThenReturnsToTheTitle()
     {
@@ -436,7 +436,7 @@ public class PlayTests
         Assert.DoesNotContain("Level1", EngineHost.LoadedScenes);
     }
 
-    // Job 18: the pause menu's option cycles change the settings and their icons; the pause icon opens the studio's page.
+    // The pause menu's option cycles change the settings and their icons; the pause icon opens the studio's page.
     [Fact]
     public void PauseMenuCyclesOptionsAndOpensTheStudioPage()
     {
@@ -461,7 +461,7 @@ public class PlayTests
         return World.Find<VictoryScreenController>();
     }
 
-    // Job 19: the victory screen fills the score lines per category and reveals them one by one in real time
+    // The victory screen fills the score lines per category and reveals them one by one in real time
     // (the last after a double delay), with one evaluation message and the total.
     [Fact]
     public void VictoryScreenRevealsScoreLinesInRealTime()
@@ -487,7 +487,7 @@ public class PlayTests
         Assert.Equal(4, World.Count("[sound] EvaluationLine"));
     }
 
-    // Job 19: Home, Replay and Next level load their scenes.
+    // Home, Replay and Next level load their scenes.
     [Theory]
     [InlineData("click 70 40", "MainMenu")]
     [InlineData("click 180 40", "Level1")]
@@ -504,7 +504,7 @@ public class PlayTests
         Assert.DoesNotContain("VictoryScreen", EngineHost.LoadedScenes);
     }
 
-    // Job 19: Share signs in with the stand-in account, then posts the score.
+    // Share signs in with the stand-in account, then posts the score.
     [Fact]
     public void ShareSignsInThenPostsTheScore()
     {

@@ -1,4 +1,4 @@
-// Jobs 20-22: scoring rules, best scores (UserProgressionContext) and preferences (UserPreferencesContext).
+// Scoring rules, best scores (UserProgressionContext) and preferences (UserPreferencesContext).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,9 +47,9 @@ static class RecordsWorld
 
 public class RecordsTests
 {
-    #region Job 20: scoring rules
+    #region Scoring rules
     [Fact]
-    public void ScoringJob_VictoryScreenShowsCategoryTotalsScaledByDifficulty()
+    public void Scoring_VictoryScreenShowsCategoryTotalsScaledByDifficulty()
     {
         World.Level(difficulty: LevelConfiguration.DifficultySetting.Normal);
         var player = RecordsWorld.PlayToVictory();
@@ -132,9 +132,9 @@ public class RecordsTests
     }
     #endregion
 
-    #region Job 21: best scores
+    #region Best scores
     [Fact]
-    public void BestScoresJob_KeptPerProfileWithOverallScoreAndNamesAcrossARestart()
+    public void BestScores_KeptPerProfileWithOverallScoreAndNamesAcrossARestart()
     {
         World.Clean();
         var first = UserProgressionContext.CurrentContext;
@@ -187,9 +187,9 @@ public class RecordsTests
     }
     #endregion
 
-    #region Job 22: preferences
+    #region Preferences
     [Fact]
-    public void PreferencesJob_EverySettingSavedAndReadBackAfterARestart()
+    public void Preferences_EverySettingSavedAndReadBackAfterARestart()
     {
         World.Clean();
         var preferences = UserPreferencesContext.CurrentContext;

@@ -1,4 +1,4 @@
-// Jobs 25-28: UI layout, UI controls, content scroller, content rotator (with the tween functions).
+// UI layout, UI controls, content scroller, content rotator (with the tween functions).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -11,7 +11,7 @@ public class UILayoutTests
         return component.ContentTransform.renderer.material.renderQueue;
     }
 
-    // Job 25: a fullscreen root follows the screen; children keep rigid margins, share free ones.
+    // A fullscreen root follows the screen; children keep rigid margins, share free ones.
     [Fact]
     public void FullscreenRootFollowsTheScreenAndChildrenKeepTheirMargins()
     {
@@ -182,7 +182,7 @@ public class UIControlTests
         return button;
     }
 
-    // Job 26: the button lights while the pointer is on it; release inside acts.
+    // The button lights while the pointer is on it; release inside acts.
     [Fact]
     public void ButtonHighlightsWhilePressedAndActsOnReleaseInside()
     {
@@ -267,7 +267,7 @@ public class UIContentScrollerTests
         return GameObject.FindWithTag(MainMenuController.LeaderboardMenuName).transform.Find("Children/Ranking");
     }
 
-    // Job 27: the leaderboard's ranking list scrolls by dragging, overscrolls while held and springs back.
+    // The leaderboard's ranking list scrolls by dragging, overscrolls while held and springs back.
     [Fact]
     public void RankingListScrollsOverscrollsAndBouncesBack()
     {
@@ -347,7 +347,7 @@ public class UIContentRotatorTests
         return (float)(2.0 * Math.Acos(Math.Min(1.0, Math.Abs(content.localRotation.w))) * 180.0 / Math.PI);
     }
 
-    // Job 28: the help screen's model turns with a drag (0.01 rad per pixel), then a flick carries it on along the tween.
+    // The help screen's model turns with a drag (0.01 rad per pixel), then a flick carries it on along the tween.
     [Fact]
     public void HelpModelTurnsWithADragAndAFlickCarriesItOn()
     {
